@@ -24,13 +24,13 @@ public partial class admin_System_SText : System.Web.UI.Page
             if (string.Compare("tags", iAct) == 0)
             {
 
-                iTitle.InnerHtml = "Tags标签&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect('SConfig.aspx');return false;\">返回上一级▲</a>";
+                iTitle.InnerHtml = "Tags标签&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect('../mainHome.aspx');return false;\">返回上一级▲</a>";
                 TextBox1.Text = TxtRead("/xml/qtags.config");
 
             }
             else
             {
-                iTitle.InnerHtml = "关键词&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect('SConfig.aspx');return false;\">返回上一级▲</a>";
+                iTitle.InnerHtml = "关键词&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect('../mainHome.aspx');return false;\">返回上一级▲</a>";
                 TextBox1.Text = TxtRead("/xml/qwords.config");
             }
         }
@@ -55,13 +55,13 @@ public partial class admin_System_SText : System.Web.UI.Page
         {
             //修改Tags标签
             TxtCreate(aimText, "/xml/qtags.config");
-            Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，Tags标签更新成功！\\n');window.location.href='SConfig.aspx';</script>");
+            Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，Tags标签更新成功！\\n');window.location.href='../mainHome.aspx';</script>");
         }
         else
         {
             //修改Tags关键词
             TxtCreate(aimText, "/xml/qwords.config");
-            Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，关键词更新成功！\\n');window.location.href='SConfig.aspx';</script>");
+            Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，关键词更新成功！\\n');window.location.href='../mainHome.aspx';</script>");
         }
     }
 

@@ -33,7 +33,7 @@ public partial class admin_mainModifyPwd : System.Web.UI.Page
                     else
                     {
                         Ralnelia_SqlHelper.ExecuteNonQuery("UPDATE [Ralnelia_Admin] set [AdminPass]='" + iPass.Replace("'", "''") + "' where [AdminName]='" + Request.Cookies["Admin"]["loginAdminName"].ToString().Replace("'", "''") + "'");
-                        Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，\"修改密码\"操作成功！\\n');window.location.href='mainHome.aspx';</script>");
+                        Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，\"修改密码\"操作成功！\\n');window.location.href='../mainHome.aspx';</script>");
                     }
                 }
                 else

@@ -717,7 +717,7 @@ namespace Ralnelia.CMS
             {
                 string strTag = "";
                 string strHtml = "";
-                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 10).Trim();
+                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1).Trim();
                 string[] strPage = strTag.Split(',');
                 int pageSize = Ralnelia_Function.ExportNumber(strPage[0].ToString(), 5);//条数
                 //图
@@ -882,7 +882,7 @@ namespace Ralnelia.CMS
                 string mColumnID = GetAColumnID();
                 string strTag = "";
                 string strHtml = "";
-                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 11).Trim();
+                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1).Trim();
                 string[] strPage = strTag.Split(',');
                 int pageSize = Ralnelia_Function.ExportNumber(strPage[0].ToString(), 5);//条数
                 //图
@@ -951,7 +951,7 @@ namespace Ralnelia.CMS
                 }
                 string strTag = "";
                 string strHtml = "";
-                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 12).Trim();
+                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1).Trim();
                 if (strTag.Length > 0)
                 {
                     string[] strPage = strTag.Split(',');
@@ -1170,7 +1170,7 @@ namespace Ralnelia.CMS
             {
                 string strTag = "";
                 string strHtml = "";
-                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 10).Trim();
+                strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1).Trim();
                 string[] strPage = strTag.Split(',');
                 int pageSize = System.Convert.ToInt32(strPage[0].ToString());//条数
                 //图
@@ -1217,7 +1217,7 @@ namespace Ralnelia.CMS
             try
             {
                 string TLabels = "";
-                TLabels = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 10);
+                TLabels = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1);
                 string[] strPage = TLabels.Split(',');
                 int pageSize = Convert.ToInt32(strPage[0].ToString());//条数
                 //图
@@ -1727,7 +1727,7 @@ namespace Ralnelia.CMS
             {
                 string strTag = "";
                 string strHtml = "";
-                strTag = Tag.Substring(Tag.IndexOf("(") + 1, Tag.IndexOf(")") - 10).Trim();
+                strTag = Tag.Substring(Tag.IndexOf("(") + 1, Tag.IndexOf(")") - Tag.IndexOf("(") - 1).Trim();
                 strHtml = Tag.Substring(Tag.IndexOf(")") + 2).Replace("{/ralnelia:list}", "");
                 string[] strPage = strTag.Split(',');
                 int pageSize = System.Convert.ToInt32(strPage[0].ToString());//条数
@@ -1774,7 +1774,7 @@ namespace Ralnelia.CMS
             try
             {
                 string TLabels = "";
-                TLabels = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 10);
+                TLabels = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1);
                 string[] strPage = TLabels.Split(',');
                 int pageSize = Convert.ToInt32(strPage[0].ToString());//条数
                 pageRst = (SearchCountNum(mKeys) + pageSize - 1) / pageSize;
