@@ -173,7 +173,7 @@ namespace Ralnelia.CMS
                 // The keyword list is pipe-separated. If the file cannot be read, HtmlRead's
                 // fallback text becomes the only candidate.
                 string mTabs=HtmlRead(mPath).Trim();
-                string[] mTabsArray=mTabs.Split('|');
+                string[] mTabsArray=mTabs.Split(new char[]{'|'},StringSplitOptions.RemoveEmptyEntries);
                 int mCount=0;
                 foreach(int k in moption)
                 {
@@ -219,7 +219,7 @@ namespace Ralnelia.CMS
                 int[] moption=new int[]{4,3,2,1,0};
                 string mPath="/xml/qwords.config";
                 string mTabs=HtmlRead(mPath).Trim();
-                string[] mTabsArray=mTabs.Split('|');
+                string[] mTabsArray=mTabs.Split(new char[]{'|'},StringSplitOptions.RemoveEmptyEntries);
                 int mCount=0;
                 foreach(int k in moption)
                 {
