@@ -9,15 +9,21 @@ namespace Ralnelia.CMS
     /// </summary>
     public class Ralnelia_SqlHelper
     {
-        //连接字符串
+        //连接字符串（首次使用时读取配置，之后不再读文件）
+        private static string _ConnectionString;
+
         private static string ConnectionString()
         {
-            SqlConnectionStringBuilder mBuilder = new SqlConnectionStringBuilder();
-            mBuilder.DataSource = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbServer");
-            mBuilder.InitialCatalog = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbName");
-            mBuilder.UserID = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbUser");
-            mBuilder.Password = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbPass");
-            return mBuilder.ConnectionString;
+            if (_ConnectionString == null)
+            {
+                SqlConnectionStringBuilder mBuilder = new SqlConnectionStringBuilder();
+                mBuilder.DataSource = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbServer");
+                mBuilder.InitialCatalog = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbName");
+                mBuilder.UserID = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbUser");
+                mBuilder.Password = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbPass");
+                _ConnectionString = mBuilder.ConnectionString;
+            }
+            return _ConnectionString;
         }
 
         /// <summary>
