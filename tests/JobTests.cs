@@ -170,6 +170,22 @@ public class JobTests : IClassFixture<Site>
     }
 
     [Fact]
+    public void ArticlePageCountsItsViews()
+    {
+        string column = Unique();
+        string id = AddColumn(browser, column);
+        AddArticle(browser, id, "浏览" + column, "<p>正文</p>", column + "v");
+        string article = browser.Get("/" + column + "/" + DateTime.Now.ToString("yyyyMM") + "/" + column + "v.html");
+        string counter = Regex.Match(article, "浏览：<script type=\"text/javascript\" src=\"(/common/ViewCount.aspx\\?ID=\\d+&tj=true)\"></script>").Groups[1].Value;
+
+        Assert.Equal("document.write('1');", browser.Get(counter));
+        Assert.Equal("document.write('2');", browser.Get(counter));
+        Assert.Equal("document.write('2');", browser.Get(counter.Replace("&tj=true", "")));
+        Assert.Contains("点击：2次", browser.Get("/admin/Info/InfoShow.aspx?ColumnID=" + id));
+        Assert.Equal("document.write('0');", browser.Get("/common/ViewCount.aspx?ID=x&tj=true"));
+    }
+
+    [Fact]
     public void ArticleListRecommendsAndDeletes()
     {
         string column = Unique();

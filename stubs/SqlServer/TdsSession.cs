@@ -52,21 +52,24 @@ namespace SqlServerStandIn
                     }
                     else if (type == 0x01)
                     {
-                        int skip = message.Length >= 4 ? BitConverter.ToInt32(message, 0) : 0;
-                        skip = skip >= 4 && skip <= message.Length ? skip : 0;
-                        Batch(Encoding.Unicode.GetString(message, skip, message.Length - skip));
+                        int skip = SkipHeaders(message);
+                        Batch(Encoding.Unicode.GetString(message, skip, message.Length - skip), null, false);
+                    }
+                    else if (type == 0x03)
+                    {
+                        Rpc(message);
                     }
                     else if (type == 0x06)
                     {
                         Buf b = new Buf();
-                        Done(b, 0x20, 0, 0);
+                        Done(b, 0xFD, 0x20, 0, 0);
                         Send(b);
                     }
                     else
                     {
                         Buf b = new Buf();
-                        Error(b, "The SQL Server stand-in takes SQL batches only (TDS packet type " + type + ").");
-                        Done(b, 0x02, 0, 0);
+                        Error(b, "The SQL Server stand-in takes SQL batches and sp_executesql only (TDS packet type " + type + ").");
+                        Done(b, 0xFD, 0x02, 0, 0);
                         Send(b);
                     }
                 }
@@ -220,14 +223,112 @@ namespace SqlServerStandIn
             t.BVarChar("Microsoft SQL Server");
             t.Bytes(Version);
             b.Token(0xAD, t);
-            Done(b, 0, 0, 0);
+            Done(b, 0xFD, 0, 0, 0);
             Send(b);
             packetSize = size;
         }
 
-        // A SQL batch: every result set is read whole from SQLite, then sent.
-        private void Batch(string sql)
+        // The ALL_HEADERS block that starts a batch or an RPC request is skipped.
+        private static int SkipHeaders(byte[] m)
         {
+            int skip = m.Length >= 4 ? BitConverter.ToInt32(m, 0) : 0;
+            return skip >= 4 && skip <= m.Length ? skip : 0;
+        }
+
+        // An RPC request: sp_executesql with its statement, its parameter list and int/nvarchar values.
+        private void Rpc(byte[] m)
+        {
+            string sql = null;
+            List<SqliteParameter> values = new List<SqliteParameter>();
+            try
+            {
+                int at = SkipHeaders(m);
+                int nameLength = BitConverter.ToUInt16(m, at);
+                string proc = nameLength == 0xFFFF ? (BitConverter.ToUInt16(m, at + 2) == 10 ? "sp_executesql" : "procedure " + BitConverter.ToUInt16(m, at + 2))
+                    : Encoding.Unicode.GetString(m, at + 2, nameLength * 2);
+                at += nameLength == 0xFFFF ? 4 : 2 + nameLength * 2;
+                if (!proc.EndsWith("sp_executesql", StringComparison.OrdinalIgnoreCase))
+                {
+                    throw new NotSupportedException("The SQL Server stand-in runs sp_executesql only, not " + proc + ".");
+                }
+                at += 2;
+                for (int k = 0; at < m.Length && m[at] != 0xFF && m[at] != 0x80; k++)
+                {
+                    string name = Encoding.Unicode.GetString(m, at + 1, m[at] * 2);
+                    at += 2 + m[at] * 2;
+                    object value = ReadParam(m, ref at);
+                    if (k == 0)
+                    {
+                        sql = (string)value;
+                    }
+                    else if (k > 1)
+                    {
+                        values.Add(new SqliteParameter(name, value ?? DBNull.Value));
+                    }
+                }
+                if (sql == null)
+                {
+                    throw new InvalidOperationException("sp_executesql without a statement.");
+                }
+            }
+            catch (Exception ex)
+            {
+                Buf b = new Buf();
+                Error(b, ex.Message);
+                Done(b, 0xFE, 0x02, 0, 0);
+                Send(b);
+                return;
+            }
+            Batch(sql, values, true);
+        }
+
+        // One parameter's TYPE_INFO and value: INTN, or NVARCHAR (in parts when it is nvarchar(max)).
+        private static object ReadParam(byte[] m, ref int at)
+        {
+            byte type = m[at++];
+            if (type == 0x26)
+            {
+                int length = m[at + 1];
+                long x = length == 1 ? m[at + 2] : length == 2 ? BitConverter.ToInt16(m, at + 2)
+                    : length == 4 ? BitConverter.ToInt32(m, at + 2) : length == 8 ? BitConverter.ToInt64(m, at + 2) : 0;
+                at += 2 + length;
+                return length == 0 ? null : (object)x;
+            }
+            if (type != 0xE7)
+            {
+                throw new NotSupportedException("The SQL Server stand-in takes int and nvarchar parameters only (TDS type 0x" + type.ToString("X2") + ").");
+            }
+            bool parts = BitConverter.ToUInt16(m, at) == 0xFFFF;
+            at += 7;
+            MemoryStream text = new MemoryStream();
+            if (!parts)
+            {
+                int length = BitConverter.ToUInt16(m, at);
+                at += 2;
+                if (length == 0xFFFF)
+                {
+                    return null;
+                }
+                text.Write(m, at, length);
+                at += length;
+                return Encoding.Unicode.GetString(text.ToArray());
+            }
+            bool isNull = BitConverter.ToInt64(m, at) == -1;
+            at += 8;
+            int chunk;
+            while (!isNull && (chunk = BitConverter.ToInt32(m, at)) != 0)
+            {
+                text.Write(m, at + 4, chunk);
+                at += 4 + chunk;
+            }
+            at += isNull ? 0 : 4;
+            return isNull ? null : Encoding.Unicode.GetString(text.ToArray());
+        }
+
+        // A SQL batch, or the statement of an RPC with its values: every result set is read whole from SQLite, then sent.
+        private void Batch(string sql, List<SqliteParameter> values, bool rpc)
+        {
+            byte done = rpc ? (byte)0xFF : (byte)0xFD;
             Buf b = new Buf();
             try
             {
@@ -243,6 +344,10 @@ namespace SqlServerStandIn
                     using (SqliteCommand cmd = db.CreateCommand())
                     {
                         cmd.CommandText = TSql.ToSqlite(sql);
+                        if (values != null)
+                        {
+                            cmd.Parameters.AddRange(values);
+                        }
                         using (SqliteDataReader r = cmd.ExecuteReader())
                         {
                             do
@@ -251,7 +356,7 @@ namespace SqlServerStandIn
                                 {
                                     if (sets > 0)
                                     {
-                                        Done(b, 0x11, 0xC1, rows);
+                                        Done(b, done, 0x11, 0xC1, rows);
                                     }
                                     rows = ReadSet(r, b);
                                     sets++;
@@ -264,18 +369,24 @@ namespace SqlServerStandIn
                 }
                 if (sets == 0)
                 {
-                    Done(b, 0x10, 0, changes);
+                    Done(b, done, rpc ? 0x11 : 0x10, 0, changes);
                 }
                 else
                 {
-                    Done(b, 0x10, 0xC1, rows);
+                    Done(b, done, rpc ? 0x11 : 0x10, 0xC1, rows);
+                }
+                if (rpc)
+                {
+                    b.Byte(0x79);
+                    b.Int(0);
+                    Done(b, 0xFE, 0, 0xE0, 0);
                 }
             }
             catch (Exception ex)
             {
                 b = new Buf();
                 Error(b, ex.Message);
-                Done(b, 0x02, 0, 0);
+                Done(b, rpc ? (byte)0xFE : (byte)0xFD, 0x02, 0, 0);
             }
             Send(b);
         }
@@ -469,9 +580,10 @@ namespace SqlServerStandIn
             b.Token(0xAA, t);
         }
 
-        private static void Done(Buf b, int status, int command, long rows)
+        // DONE (0xFD), DONEINPROC (0xFF) or DONEPROC (0xFE).
+        private static void Done(Buf b, byte token, int status, int command, long rows)
         {
-            b.Byte(0xFD);
+            b.Byte(token);
             b.UShort(status);
             b.UShort(command);
             b.Bytes(BitConverter.GetBytes(rows));

@@ -48,12 +48,13 @@ namespace Ralnelia.CMS
         /// <summary>
         /// 返回第一行第一列，无记录时为null
         /// </summary>
-        public static object ExecuteScalar(string mSql)
+        public static object ExecuteScalar(string mSql, params SqlParameter[] mParams)
         {
             using (SqlConnection mConn = new SqlConnection(ConnectionString()))
             {
                 mConn.Open();
                 SqlCommand mCmd = new SqlCommand(mSql, mConn);
+                mCmd.Parameters.AddRange(mParams);
                 return mCmd.ExecuteScalar();
             }
         }
@@ -61,12 +62,13 @@ namespace Ralnelia.CMS
         /// <summary>
         /// 执行语句，返回受影响的行数
         /// </summary>
-        public static int ExecuteNonQuery(string mSql)
+        public static int ExecuteNonQuery(string mSql, params SqlParameter[] mParams)
         {
             using (SqlConnection mConn = new SqlConnection(ConnectionString()))
             {
                 mConn.Open();
                 SqlCommand mCmd = new SqlCommand(mSql, mConn);
+                mCmd.Parameters.AddRange(mParams);
                 return mCmd.ExecuteNonQuery();
             }
         }

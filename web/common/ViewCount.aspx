@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Ralnelia.CMS.common_ViewCount" %>
