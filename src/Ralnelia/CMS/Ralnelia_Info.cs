@@ -434,19 +434,19 @@ namespace Ralnelia.CMS
                     {
                         for (int i = 1; i < Convert.ToInt32(myReader["Depth"].ToString()); i++)
                         {
-                            lineStr += "<img src=\"../Skin/tree/line.gif\"  border=\"0\" align=\"absmiddle\" />";
+                            lineStr += "<img src=\"../skin/tree/line.gif\"  border=\"0\" align=\"absmiddle\" />";
                         }
-                        lineStr += "<img src=\"../Skin/tree/end.gif\"  border=\"0\" align=\"absmiddle\" />";
+                        lineStr += "<img src=\"../skin/tree/end.gif\"  border=\"0\" align=\"absmiddle\" />";
                     }
                     if ((int)Ralnelia_SqlHelper.ExecuteScalar("select count(*) From [Ralnelia_Column] where [ParentID]=" + Convert.ToInt32(myReader["ColumnID"].ToString())) > 0)
                     {
-                        lineStr += "<img src=\"../Skin/tree/more.gif\"  border=\"0\" />";
+                        lineStr += "<img src=\"../skin/tree/more.gif\"  border=\"0\" />";
                     }
                     else
                     {
-                        lineStr += "<img src=\"../Skin/tree/page.gif\"  border=\"0\"  />";
+                        lineStr += "<img src=\"../skin/tree/page.gif\"  border=\"0\"  />";
                     }
-                    thisStr += "<td class=\"srow\" ><img src=\"../Skin/ColumnType" + myReader["ColumnType"].ToString() + ".gif\"  border=\"0\" align=\"absmiddle\" />" + lineStr + Ralnelia_Function.OutputText(myReader["ColumnName"].ToString()) + "&nbsp;(" + myReader["ColumnID"].ToString() + ")</td>\n";
+                    thisStr += "<td class=\"srow\" ><img src=\"../skin/ColumnType" + myReader["ColumnType"].ToString() + ".gif\"  border=\"0\" align=\"absmiddle\" />" + lineStr + Ralnelia_Function.OutputText(myReader["ColumnName"].ToString()) + "&nbsp;(" + myReader["ColumnID"].ToString() + ")</td>\n";
                     thisStr += "<td class=\"srow\" >";
                     thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?ColumnID=" + myReader["ColumnID"].ToString() + "&SortStatus=1');return false;\" >上移</a>";
                     thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?ColumnID=" + myReader["ColumnID"].ToString() + "&SortStatus=2');return false;\" >下移</a>";
