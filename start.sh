@@ -13,12 +13,26 @@ DB_DLL="$ROOT/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll"
 [ -f "$ROOT/web/bin/Ralnelia.CMS.dll" ] || dotnet build "$ROOT/src/Ralnelia.CMS.csproj" -nologo -v q
 [ -f "$DB_DLL" ] || dotnet build "$ROOT/stubs/SqlServer" -c Release -nologo -v q
 
-# 运行目录：首次启动时复制 web/，每次启动刷新 bin/
+# 缺少时从 npm 取得页面用到的 jQuery 和 CodeMirror 5（不提交）
+if [ ! -f "$ROOT/web/common/jquery.js" ] || [ ! -f "$ROOT/web/admin/tcode/css.js" ]; then
+    NPM_DIR="$(mktemp -d)"
+    npm install --prefix "$NPM_DIR" --no-save --no-package-lock --no-audit --no-fund jquery@3 codemirror@5.65
+    cp "$NPM_DIR/node_modules/jquery/dist/jquery.min.js" "$ROOT/web/common/jquery.js"
+    mkdir -p "$ROOT/web/admin/tcode"
+    cat "$NPM_DIR/node_modules/codemirror/lib/codemirror.js" "$NPM_DIR/node_modules/codemirror/mode/css/css.js" > "$ROOT/web/admin/tcode/css.js"
+    cp "$NPM_DIR/node_modules/codemirror/lib/codemirror.css" "$ROOT/web/admin/tcode/codemirror.css"
+    rm -rf "$NPM_DIR"
+fi
+
+# 运行目录：首次启动时复制 web/，每次启动刷新 bin/ 和 npm 取得的文件
 mkdir -p "$RUN_DIR/nginx/tmp"
 RUN_DIR="$(cd "$RUN_DIR" && pwd)"
 [ -d "$RUN_DIR/web" ] || cp -r "$ROOT/web" "$RUN_DIR/web"
-rm -rf "$RUN_DIR/web/bin"
+rm -rf "$RUN_DIR/web/bin" "$RUN_DIR/web/admin/tcode"
 cp -r "$ROOT/web/bin" "$RUN_DIR/web/bin"
+cp -r "$ROOT/web/admin/tcode" "$RUN_DIR/web/admin/tcode"
+mkdir -p "$RUN_DIR/web/common"
+cp "$ROOT/web/common/jquery.js" "$RUN_DIR/web/common/jquery.js"
 sed -i "s|<DbServer>.*</DbServer>|<DbServer>127.0.0.1,$DB_PORT</DbServer>|" "$RUN_DIR/web/xml/dbconfig.config"
 sed -e "s|@RUN@|$RUN_DIR|g" -e "s|@PORT@|$PORT|g" -e "s|@FCGI_PORT@|$FCGI_PORT|g" "$ROOT/conf/nginx.conf" > "$RUN_DIR/nginx/nginx.conf"
 if [ "$(id -u)" = 0 ]; then

@@ -1,3 +1,5 @@
+using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Ralnelia.Tests.JobTests;
 
@@ -21,6 +23,24 @@ public class RuleTests : IClassFixture<Site>
         ["ColumnType"] = "2", ["ParentID"] = parent, ["ColumnName"] = name, ["ColumnDir"] = dir,
         ["ColumnTemplate"] = "/Template/ralnelia_list.html", ["InfoTemplate"] = "/Template/ralnelia_end.html", ["Keywords"] = "", ["Description"] = ""
     };
+
+    [Fact]
+    public void AdminScreensFindTheScriptsStylesAndImagesTheyLoad()
+    {
+        string main = browser.Url;
+        string column = Unique();
+        AddColumn(browser, column + "b", 2, int.Parse(AddColumn(browser, column)));
+        browser.Post("/admin/Info/TemplateAdd.aspx", new() { ["TemplatePath"] = "/Template/" + column + ".css", ["TemplateContent"] = "p { margin: 0; }" });
+        foreach (string page in new[] { main, site.Root + "/admin/Info/ColumnShow.aspx", site.Root + "/admin/Info/InfoIndex.aspx", site.Root + "/admin/Info/TemplateModify.aspx?tPath=/Template/" + column + ".css" })
+        {
+            var files = Regex.Matches(browser.Get(page), "(?:src|href)=\"([^\":]+\\.(?:js|css|gif))\"");
+            Assert.NotEmpty(files);
+            foreach (Match file in files)
+            {
+                Assert.Equal((file.Value, HttpStatusCode.OK), (file.Value, browser.Status(new Uri(new Uri(page), file.Groups[1].Value).AbsolutePath)));
+            }
+        }
+    }
 
     [Fact]
     public void SignInRefusesAWrongPasswordAnUnknownNameAndANameThatIsNoEmail()

@@ -5,6 +5,7 @@
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>修改模板</title>
 <link href="../skin/syscss.css" rel="stylesheet" type="text/css" />
+<link href="../tcode/codemirror.css" rel="stylesheet" type="text/css" />
 <script type="text/javascript" src="../skin/sysifrm.js"></script>
 </head>
 <body>
