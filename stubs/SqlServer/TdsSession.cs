@@ -300,7 +300,6 @@ namespace SqlServerStandIn
             }
             bool parts = BitConverter.ToUInt16(m, at) == 0xFFFF;
             at += 7;
-            MemoryStream text = new MemoryStream();
             if (!parts)
             {
                 int length = BitConverter.ToUInt16(m, at);
@@ -309,10 +308,10 @@ namespace SqlServerStandIn
                 {
                     return null;
                 }
-                text.Write(m, at, length);
                 at += length;
-                return Encoding.Unicode.GetString(text.ToArray());
+                return Encoding.Unicode.GetString(m, at - length, length);
             }
+            MemoryStream text = new MemoryStream();
             bool isNull = BitConverter.ToInt64(m, at) == -1;
             at += 8;
             int chunk;
