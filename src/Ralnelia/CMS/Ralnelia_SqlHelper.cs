@@ -29,13 +29,14 @@ namespace Ralnelia.CMS
         /// <summary>
         /// 返回数据读取器，读取器关闭时连接随之关闭
         /// </summary>
-        public static SqlDataReader ExecuteReader(string mSql)
+        public static SqlDataReader ExecuteReader(string mSql, params SqlParameter[] mParams)
         {
             SqlConnection mConn = new SqlConnection(ConnectionString());
             try
             {
                 mConn.Open();
                 SqlCommand mCmd = new SqlCommand(mSql, mConn);
+                mCmd.Parameters.AddRange(mParams);
                 return mCmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch

@@ -22,16 +22,17 @@ namespace Ralnelia.CMS
         public static int LoginFailNum(string mAdminName)
         {
             int result = 0;
+            SqlDataReader theReader = null;
             try
             {
-                SqlDataReader theReader = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Fail] where [AdminName]='" + mAdminName + "' and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'");
+                theReader = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Fail] where [AdminName]=@AdminName and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'", new SqlParameter("@AdminName", mAdminName));
                 if (theReader.Read())
                 {
                     int time = Ralnelia_Function.TimeDiffer(DateTime.Now, (DateTime)theReader["LoginTime"]);
                     if (time > 6900)
                     {
-                        string sqlstr = "update [Ralnelia_Fail] set [LoginTime]='" + DateTime.Now + "' where [AdminName]='" + mAdminName + "' and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'";
-                        Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr);
+                        string sqlstr = "update [Ralnelia_Fail] set [LoginTime]='" + DateTime.Now + "' where [AdminName]=@AdminName and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'";
+                        Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr, new SqlParameter("@AdminName", mAdminName));
                     }
                     else
                     {
@@ -43,15 +44,16 @@ namespace Ralnelia.CMS
                 else
                 {
                     string sqlstr = "insert into [Ralnelia_Fail]([AdminName],[LoginIP],[LoginTime],[FailNum])"
-                                    + "  values('" + mAdminName + "','" + Ralnelia_Function.GetClientIP() + "','" + DateTime.Now + "',0)";
+                                    + "  values(@AdminName,'" + Ralnelia_Function.GetClientIP() + "','" + DateTime.Now + "',0)";
 
-                    Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr);
+                    Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr, new SqlParameter("@AdminName", mAdminName));
                 }
                 theReader.Close();
                 theReader.Dispose();
             }
             catch (Exception Exp)
             {
+                if (theReader != null) { theReader.Close(); }
                 HttpContext.Current.Response.Write("Sys_A01" + "<br/>" + Exp.Message);
                 HttpContext.Current.Response.End();
             }
@@ -66,8 +68,8 @@ namespace Ralnelia.CMS
         {
             try
             {
-                string sqlstr = "update [Ralnelia_Fail] set [FailNum]=" + (mFailNum + 1) + " where [AdminName]='" + mAdminName + "' and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'";
-                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr);
+                string sqlstr = "update [Ralnelia_Fail] set [FailNum]=" + (mFailNum + 1) + " where [AdminName]=@AdminName and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'";
+                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr, new SqlParameter("@AdminName", mAdminName));
             }
             catch (Exception Exp)
             {
@@ -121,8 +123,8 @@ namespace Ralnelia.CMS
             try
             {
                 //防止冒充上次登陆检查
-                string sqlstr = "update [Ralnelia_Admin] set [LoginIP]='" + Ralnelia_Function.GetClientIP() + "',[LoginTime]='" + DateTime.Now + "' where [AdminName]='" + mAdminName + "'";
-                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr);
+                string sqlstr = "update [Ralnelia_Admin] set [LoginIP]='" + Ralnelia_Function.GetClientIP() + "',[LoginTime]='" + DateTime.Now + "' where [AdminName]=@AdminName";
+                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr, new SqlParameter("@AdminName", mAdminName));
             }
             catch (Exception Exp)
             {
@@ -135,14 +137,14 @@ namespace Ralnelia.CMS
             try
             {
                 //防止多人同时登录
-                string sqlstr2 = "delete from [Ralnelia_Online] where [AdminName]='" + mAdminName + "'";
-                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2);
+                string sqlstr2 = "delete from [Ralnelia_Online] where [AdminName]=@AdminName";
+                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2, new SqlParameter("@AdminName", mAdminName));
                 sqlstr2 = "insert into [Ralnelia_Online]([AdminName],[OSessionID],[LoginIP],[LoginTime],[UpdateTime])"
-                            + "  values('" + mAdminName + "','" + HttpContext.Current.Session.SessionID.ToString() + "','" + Ralnelia_Function.GetClientIP() + "','" + DateTime.Now + "','" + DateTime.Now + "')";
-                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2);
+                            + "  values(@AdminName,'" + HttpContext.Current.Session.SessionID.ToString() + "','" + Ralnelia_Function.GetClientIP() + "','" + DateTime.Now + "','" + DateTime.Now + "')";
+                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2, new SqlParameter("@AdminName", mAdminName));
                 //登录成功后错误次数清零
-                sqlstr2 = "update [Ralnelia_Fail] set [FailNum]=0  where [AdminName]='" + mAdminName + "' and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'";
-                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2);
+                sqlstr2 = "update [Ralnelia_Fail] set [FailNum]=0  where [AdminName]=@AdminName and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'";
+                Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2, new SqlParameter("@AdminName", mAdminName));
             }
             catch (Exception Exp)
             {

@@ -57,7 +57,7 @@ public class admin_Default : System.Web.UI.Page, System.Web.SessionState.IRequir
             HttpContext.Current.Response.End();
         }
 
-        SqlDataReader Ralnelia_DR = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Admin] where [AdminName]='" + adminName + "'");
+        SqlDataReader Ralnelia_DR = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Admin] where [AdminName]=@AdminName", new SqlParameter("@AdminName", adminName));
         if (Ralnelia_DR.Read() == false)
         { Label1.Text = "帐号/密码错误"; }
         else if (LgNum > 5)
@@ -70,6 +70,7 @@ public class admin_Default : System.Web.UI.Page, System.Web.SessionState.IRequir
         else
         {
             Ralnelia_System.LoginSuccess(adminName, CheckBox1.Checked);
+            Ralnelia_DR.Close();
             Response.Redirect("main.aspx?id=" + Ralnelia_System.LoginSecurityID());
         }
 
