@@ -69,6 +69,9 @@ public class JobTests : IClassFixture<Site>
     {
         var fresh = new Browser(site);
         fresh.SignIn();
+        var reopened = fresh.Reopen();
+        Assert.Contains("alert(\"security error\")", reopened.Get(fresh.Url));
+        Assert.Contains("security error", reopened.Get("/admin/Info/ColumnShow.aspx"));
         Assert.Contains("栏目管理", fresh.Get("/admin/Info/ColumnShow.aspx"));
         fresh.Get("/admin/mainQuit.aspx");
         Assert.EndsWith("/admin/Default.aspx", fresh.Url);

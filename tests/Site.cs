@@ -86,11 +86,14 @@ public sealed class Site : IDisposable
 public sealed class Browser
 {
     readonly HttpClient http;
+    readonly Site site;
+    readonly CookieContainer cookies = new CookieContainer();
     public string Url;
 
     public Browser(Site site, string host = null)
     {
-        http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(site.Root) };
+        this.site = site;
+        http = new HttpClient(new HttpClientHandler { CookieContainer = cookies }) { BaseAddress = new Uri(site.Root) };
         if (host != null)
         {
             http.DefaultRequestHeaders.Host = host;
@@ -105,6 +108,20 @@ public sealed class Browser
     }
 
     public HttpStatusCode Status(string path) => http.GetAsync(path).Result.StatusCode;
+
+    /// <summary>The browser closed and opened again: it keeps the cookies that have an expiry date.</summary>
+    public Browser Reopen()
+    {
+        var reopened = new Browser(site);
+        foreach (Cookie cookie in cookies.GetAllCookies())
+        {
+            if (cookie.Expires != DateTime.MinValue)
+            {
+                reopened.cookies.Add(cookie);
+            }
+        }
+        return reopened;
+    }
 
     public string Post(string path, Dictionary<string, string> fields, string fileField = null, byte[] file = null)
     {

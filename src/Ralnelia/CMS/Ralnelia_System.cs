@@ -173,6 +173,7 @@ namespace Ralnelia.CMS
                 cookieLogin.Value = result;
                 cookieLogin.Expires = DateTime.Now.AddDays(1);//一天后过期
                 HttpContext.Current.Response.Cookies.Add(cookieLogin);
+                HttpContext.Current.Session["SecurityID"] = result;//服务器端留存，供登录检查比对
             }
             catch (Exception Exp)
             {
@@ -216,7 +217,7 @@ namespace Ralnelia.CMS
                     SecurityID = HttpContext.Current.Request["id"].ToString();
 
 
-                    if (string.Compare(SecurityID, HttpContext.Current.Request.Cookies["SecurityID"].Value.ToString()) != 0)
+                    if (string.Compare(SecurityID, HttpContext.Current.Request.Cookies["SecurityID"].Value.ToString()) != 0 | string.Compare(SecurityID, (string)HttpContext.Current.Session["SecurityID"]) != 0)
                     {
                         HttpContext.Current.Response.Write("<script type=\"text/javascript\">alert(\"security error\");window.location.href=\"Default.aspx\";</script>");
                         HttpContext.Current.Response.End();
@@ -260,6 +261,12 @@ namespace Ralnelia.CMS
                 }
 
                 if (HttpContext.Current.Request.Cookies["SecurityID"] == null)
+                {
+                    HttpContext.Current.Response.Write("<script language='javascript'>alert(\"security error\");window.location.href='../Default.aspx';</script>");
+                    HttpContext.Current.Response.End();
+                }
+
+                if (string.Compare(HttpContext.Current.Request.Cookies["SecurityID"].Value, (string)HttpContext.Current.Session["SecurityID"]) != 0)
                 {
                     HttpContext.Current.Response.Write("<script language='javascript'>alert(\"security error\");window.location.href='../Default.aspx';</script>");
                     HttpContext.Current.Response.End();

@@ -20,6 +20,7 @@ public class admin_mainQuit : System.Web.UI.Page, System.Web.SessionState.IRequi
         {
             Response.Cookies["SecurityID"].Expires = System.DateTime.Now.AddDays(-88);
         }
+        Session.Remove("SecurityID");
 
         Response.Redirect("Default.aspx");
     }
