@@ -351,6 +351,7 @@ namespace Ralnelia.CMS
         public static bool DatabaseBackup()
         {
             bool result = true;
+            SqlDataReader theReader = null;
 
             try
             {
@@ -361,21 +362,21 @@ namespace Ralnelia.CMS
                 string mDbPath = mDbPath1 + DateTime.Now.ToString("yyyyMMdd") + ".bak";
                 string backstr = "use master backup database [" + mDbName + "] to disk='" + HttpContext.Current.Server.MapPath(mDbPath) + "'";
 
-                SqlDataReader theReader = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Database] where [DbName]='" + DateTime.Now.ToString("yyyy-MM-dd") + "'");
+                theReader = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Database] where [DbName]='" + DateTime.Now.ToString("yyyy-MM-dd") + "'");
                 if (theReader.Read())
                 {
                     result = false;
                 }
                 else
                 {
-                    string sqlstr = "insert into [Ralnelia_Database](DbName,DbPath,AddTime) values('" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + mDbPath + "','" + DateTime.Now + "')";
-                    Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr);
-
-
                     SqlConnection.ClearAllPools();
 
 
                     Ralnelia_SqlHelper.ExecuteNonQuery(backstr);
+
+                    //备份成功后才记录
+                    string sqlstr = "insert into [Ralnelia_Database](DbName,DbPath,AddTime) values('" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + mDbPath + "','" + DateTime.Now + "')";
+                    Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr);
                 }
                 theReader.Close();
                 theReader.Dispose();
@@ -384,6 +385,7 @@ namespace Ralnelia.CMS
             }
             catch (Exception Exp)
             {
+                if (theReader != null) { theReader.Close(); }
                 HttpContext.Current.Response.Write("Sys_D01" + "<br/>" + Exp.Message);
                 HttpContext.Current.Response.End();
                 result = false;
