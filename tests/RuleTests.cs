@@ -124,6 +124,10 @@ public class RuleTests : IClassFixture<Site>
         string page = browser.Post("/admin/Info/TemplateModify.aspx?tPath=/Template/ralnelia_index.html", new() { ["TemplatePath"] = "/Template/ralnelia_list.html", ["TemplateContent"] = "x" });
         Assert.Equal("模板名称已经存在", Browser.Label(page, "Label1"));
         Assert.Contains("{ralnelia:list(10)}", File.ReadAllText(site.SiteFile("/Template/ralnelia_list.html")));
+        string aspx = "/Template/" + Unique() + ".aspx";
+        File.WriteAllText(site.SiteFile(aspx), "x");
+        Assert.Equal("模板名称错误", Browser.Label(browser.Post("/admin/Info/TemplateModify.aspx?tPath=" + aspx, new() { ["TemplatePath"] = aspx, ["TemplateContent"] = "y" }), "Label1"));
+        Assert.Equal("x", File.ReadAllText(site.SiteFile(aspx)));
     }
 
     [Fact]

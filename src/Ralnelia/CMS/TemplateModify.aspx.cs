@@ -64,6 +64,11 @@ namespace Ralnelia.CMS
             }
             if (string.Compare(tPath, tPathSource) == 0)
             {
+                if (!tPath.EndsWith(".html") & !tPath.EndsWith(".css"))
+                {
+                    Label1.Text = "模板名称错误";
+                    return;
+                }
                 Ralnelia_Info.TemplateAdd(tContent, tPath);
 
                 Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n模板修改成功！\\n');window.location.href='TemplateShow.aspx';</script>");
