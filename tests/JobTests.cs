@@ -32,12 +32,12 @@ public class JobTests : IClassFixture<Site>
     internal static string ColumnId(Browser browser, string name) =>
         Regex.Match(browser.Get("/admin/Info/ColumnShow.aspx"), name + "&nbsp;\\((\\d+)\\)").Groups[1].Value;
 
-    internal static string AddArticle(Browser browser, string columnId, string title, string content, string alias = "", byte[] picture = null) =>
+    internal static string AddArticle(Browser browser, string columnId, string title, string content, string alias = "", byte[] picture = null, string pictureName = "picture.png") =>
         browser.Post("/admin/Info/InfoAdd.aspx?ColumnID=" + columnId, new()
         {
             ["Title"] = title, ["iFontColor"] = "#ff0000", ["VisitFile"] = alias, ["Content"] = content, ["Intro"] = "", ["Keywords"] = "",
             ["Description"] = "", ["Author"] = "作者", ["CopyFrom"] = "来源", ["PubTime"] = "2026-12-01 10:00:00"
-        }, "FileUpload1", picture);
+        }, "FileUpload1", picture, pictureName);
 
     [Fact]
     public void SignInLandsOnTheMainFrame()
@@ -160,6 +160,7 @@ public class JobTests : IClassFixture<Site>
     {
         string column = Unique();
         string id = AddColumn(browser, column);
+        Assert.Equal("配图只能是jpg、gif、png或bmp图片", Browser.Label(AddArticle(browser, id, "文本" + column, "<p>正文</p>", "", new byte[] { 0x41 }, "notes.txt"), "Label1"));
         string page = AddArticle(browser, id, "标题" + column, "<p>网站内容管理，网站技术。</p>", column + "a", new byte[] { 0x89, 0x50, 0x4E, 0x47 });
         Assert.Contains("信息添加成功", page);
         Assert.DoesNotContain("T02", page);
@@ -215,11 +216,13 @@ public class JobTests : IClassFixture<Site>
         string infoId = Regex.Match(browser.Get("/admin/Info/InfoShow.aspx?ColumnID=" + id), "InfoModify.aspx\\?InfoID=(\\d+)").Groups[1].Value;
         Assert.Contains("value=\"旧" + column + "\"", browser.Get("/admin/Info/InfoModify.aspx?InfoID=" + infoId));
 
-        string page = browser.Post("/admin/Info/InfoModify.aspx?InfoID=" + infoId, new()
+        var fields = new Dictionary<string, string>
         {
             ["Title"] = "新" + column, ["iFontColor"] = "", ["VisitFile"] = column + "m", ["Content"] = "<p>新的内容</p>", ["Intro"] = "",
             ["Keywords"] = "", ["Description"] = "", ["Author"] = "", ["CopyFrom"] = "", ["PubTime"] = "2026-12-02 08:00:00"
-        });
+        };
+        Assert.Equal("配图只能是jpg、gif、png或bmp图片", Browser.Label(browser.Post("/admin/Info/InfoModify.aspx?InfoID=" + infoId, fields, "FileUpload1", new byte[] { 0x41 }, "notes.txt"), "Label1"));
+        string page = browser.Post("/admin/Info/InfoModify.aspx?InfoID=" + infoId, fields);
         Assert.Contains("信息修改成功", page);
         string article = browser.Get("/" + column + "/" + DateTime.Now.ToString("yyyyMM") + "/" + column + "m.html");
         Assert.Contains("<h2>新" + column + "</h2>", article);

@@ -123,7 +123,7 @@ public sealed class Browser
         return reopened;
     }
 
-    public string Post(string path, Dictionary<string, string> fields, string fileField = null, byte[] file = null)
+    public string Post(string path, Dictionary<string, string> fields, string fileField = null, byte[] file = null, string fileName = "picture.png")
     {
         var values = new Dictionary<string, string>();
         foreach (Match m in Regex.Matches(Get(path), "<input type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
@@ -143,7 +143,7 @@ public sealed class Browser
             {
                 parts.Add(new StringContent(value.Value), value.Key);
             }
-            parts.Add(new ByteArrayContent(file), fileField, "picture.png");
+            parts.Add(new ByteArrayContent(file), fileField, fileName);
             content = parts;
         }
         var response = http.PostAsync(path, content).Result;

@@ -78,6 +78,11 @@ namespace Ralnelia.CMS
 
             if (FileUpload1.HasFile)
             {//子目录为年月
+                if (!System.Text.RegularExpressions.Regex.IsMatch(FileUpload1.FileName, @"\.(jpg|jpeg|gif|png|bmp)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                {
+                    Label1.Text = "配图只能是jpg、gif、png或bmp图片";
+                    return;
+                }
                 try
                 {
                     InfoPic = "/upfile/syspic/" + System.DateTime.Now.ToString("yyyyMM") + "/" + Ralnelia_Function.GetFileName(FileUpload1.FileName); //保存路径
@@ -89,7 +94,8 @@ namespace Ralnelia.CMS
                 }
                 catch
                 {
-                    //不处理
+                    Label1.Text = "配图上传失败";
+                    return;
                 }
             }
             Keywords = Keywords.Replace("，", ",").Replace("、", ",");//防止查询有误

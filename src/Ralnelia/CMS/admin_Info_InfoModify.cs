@@ -99,6 +99,11 @@ public class admin_Info_InfoModify : System.Web.UI.Page, System.Web.SessionState
 
         if (this.FileUpload1.HasFile)
         {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(this.FileUpload1.FileName, @"\.(jpg|jpeg|gif|png|bmp)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            {
+                Label1.Text = "配图只能是jpg、gif、png或bmp图片";
+                return;
+            }
             try
             {
                 string filePath = "/upfile/syspic/"; DateTime dtNow = System.DateTime.Now;
@@ -110,7 +115,7 @@ public class admin_Info_InfoModify : System.Web.UI.Page, System.Web.SessionState
                 this.FileUpload1.Dispose();
                 Ralnelia_Function.FileDelete(OldinfoPic);
             }
-            catch { }
+            catch { Label1.Text = "配图上传失败"; return; }
         }
         else
         {
