@@ -245,14 +245,15 @@ public class JobTests : IClassFixture<Site>
     [Fact]
     public void ExternalLinksAddListModifyDeleteAndLinkTheWord()
     {
-        string word = "词" + Unique();
+        string word = "词" + Unique(), other = Unique();
         Assert.Contains("外链添加\"操作成功", browser.Post("/admin/Info/ALinkAdd.aspx", new() { ["LinkName"] = word, ["LinkDes"] = "说明", ["LinkUrl"] = "http://example.com/a" }));
+        browser.Post("/admin/Info/ALinkAdd.aspx", new() { ["LinkName"] = other, ["LinkDes"] = "", ["LinkUrl"] = "http://example.com/c" });
         string linkId = Regex.Match(browser.Get("/admin/Info/ALinkShow.aspx"), word + "</a></td><td class=\"srow\">说明</td>\\s*<td class=\"srow\" ><a [^>]*delID=(\\d+)").Groups[1].Value;
-        Assert.Contains("外链修改\"操作成功", browser.Post("/admin/Info/ALinkModify.aspx?LinkID=" + linkId, new() { ["LinkName"] = word, ["LinkDes"] = "新说明", ["LinkUrl"] = "http://example.com/b" }));
+        Assert.Contains("外链修改\"操作成功", browser.Post("/admin/Info/ALinkModify.aspx?LinkID=" + linkId, new() { ["LinkName"] = word, ["LinkDes"] = "新说明" + other, ["LinkUrl"] = "http://example.com/b" }));
 
         string column = Unique();
-        AddArticle(browser, AddColumn(browser, column), "外链", "<p>这里有" + word + "。</p>", column + "l");
-        Assert.Contains("<a href=\"http://example.com/b\" target=\"_blank\" title=\"新说明\">" + word + "</a>", browser.Get("/" + column + "/" + DateTime.Now.ToString("yyyyMM") + "/" + column + "l.html"));
+        AddArticle(browser, AddColumn(browser, column), "外链", "<p>这里有" + word + "和" + other + "。</p>", column + "l");
+        Assert.Contains("<a href=\"http://example.com/b\" target=\"_blank\" title=\"新说明" + other + "\">" + word + "</a>和<a href=\"http://example.com/c\" target=\"_blank\" title=\"\">" + other + "</a>", browser.Get("/" + column + "/" + DateTime.Now.ToString("yyyyMM") + "/" + column + "l.html"));
 
         Assert.DoesNotContain(word, browser.Get("/admin/Info/ALinkShow.aspx?Page=1&delID=" + linkId));
         Assert.DoesNotContain(word, File.ReadAllText(site.SiteFile("/xml/alinks.config")));

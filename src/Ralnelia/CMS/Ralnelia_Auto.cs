@@ -25,6 +25,7 @@ namespace Ralnelia.CMS
         /// <returns></returns>
         public static string ALinkAdd(string mContent)
         {
+            string mSource=mContent;
             try
             {
                 int NumCount=0;
@@ -78,7 +79,10 @@ namespace Ralnelia.CMS
                         int mIndexOf=mContent.IndexOf(list);
                         if(mIndexOf>-1)
                         {
-                            mContent=mContent.Remove(mIndexOf,list.Length).Insert(mIndexOf,"<a href=\""
+                            // The new link is kept as a placeholder too, so a later keyword is never
+                            // found inside its URL or description.
+                            mContent=mContent.Remove(mIndexOf,list.Length).Insert(mIndexOf,"【♂"+mLink.Count.ToString()+"♀】");
+                            mLink.Add("<a href=\""
                                 +Ralnelia_Function.OutputText(dr["LinkUrl"].ToString())
                                 +"\" target=\"_blank\" title=\""
                                 +Ralnelia_Function.OutputText(dr["LinkDes"].ToString())
@@ -99,7 +103,7 @@ namespace Ralnelia.CMS
                 {
                     // This assumes the placeholders still appear in the same order and count as
                     // they were created. An index error is swallowed by the catch, which returns
-                    // the partly processed text.
+                    // the text as it was given.
                     mContent = mContent.Replace(mm.ToString(), mLink2[NumCount].ToString());
                     NumCount++;
                 }
@@ -116,10 +120,12 @@ namespace Ralnelia.CMS
                 MatchCollection mc3 = Regex.Matches(mContent, pat3);
                 foreach (Match mm in mc3)
                 {
-                    mContent = mContent.Replace(mm.ToString(), mLink[NumCount].ToString());
+                    // Anchors are restored by their number: the added links stand in text order,
+                    // not in the order they were created.
+                    mContent = mContent.Replace(mm.ToString(), mLink[Convert.ToInt32(mm.Groups[1].Value)].ToString());
                     NumCount++;
                 }
-            }catch{}
+            }catch{mContent=mSource;}
             return mContent;
         }
         /// <summary>
