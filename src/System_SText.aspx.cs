@@ -73,10 +73,10 @@ public partial class admin_System_SText : System.Web.UI.Page
         {
             if (string.Compare(filePath, "") != 0)
             {
-                System.IO.StreamReader sr = null;
-                sr = new System.IO.StreamReader(System.Web.HttpContext.Current.Server.MapPath(filePath), System.Text.Encoding.GetEncoding("utf-8"));
-                t = sr.ReadToEnd();
-                sr.Close();
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(System.Web.HttpContext.Current.Server.MapPath(filePath), System.Text.Encoding.GetEncoding("utf-8")))
+                {
+                    t = sr.ReadToEnd();
+                }
                 t = t.Replace("\n", "【■▲■】");
             }
         }
@@ -102,8 +102,10 @@ public partial class admin_System_SText : System.Web.UI.Page
             sw.Flush();
             sw.Close();
         }
-        catch
+        catch (Exception ex)
         {
+            HttpContext.Current.Response.Write("SText_A01<br/>" + ex.Message);
+            HttpContext.Current.Response.End();
         }
     }
 }

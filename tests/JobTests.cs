@@ -298,6 +298,10 @@ public class JobTests : IClassFixture<Site>
     [Fact]
     public void TagAndKeywordListsAreSavedAndReadBack()
     {
+        File.Delete(site.SiteFile("/xml/qtags.config"));
+        Directory.CreateDirectory(site.SiteFile("/xml/qtags.config"));
+        Assert.DoesNotContain("更新成功", browser.Post("/admin/System/SText.aspx?act=tags", new() { ["TextBox1"] = "网站" }));
+        Directory.Delete(site.SiteFile("/xml/qtags.config"));
         foreach (string act in new[] { "tags", "words" })
         {
             string page = browser.Post("/admin/System/SText.aspx?act=" + act, new() { ["TextBox1"] = "网站|内容|管理|技术|" + act });
