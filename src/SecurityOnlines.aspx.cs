@@ -15,6 +15,7 @@ public partial class admin_SecurityOnlines : System.Web.UI.Page
         if (Request["id"] == null)
         {
             Response.Write("<script type=\"text/javascript\">alert(\"对不起，此网页不能在这里打开，请登录后台操作。\");window.location.href=\"Default.aspx\";</script>");
+            Response.End();
         }
         if (Request.Cookies["Admin"] == null)
         {
@@ -33,6 +34,7 @@ public partial class admin_SecurityOnlines : System.Web.UI.Page
         SqlDataReader dr = Ralnelia_SqlHelper.ExecuteReader("SELECT * FROM [Ralnelia_Online] where [AdminName]='" + Request.Cookies["Admin"]["loginAdminName"].ToString().Replace("'", "''") + "' and [OSessionID]='" + Request.Cookies["Admin"]["loginSessionID"].ToString().Replace("'", "''") + "'");
         if (!dr.Read())
         {
+            dr.Close();
             Response.Write("20003");
             Response.End();
         }

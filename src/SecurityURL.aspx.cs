@@ -15,6 +15,7 @@ public partial class admin_SecurityURL : System.Web.UI.Page
         if (Request["id"] == null)
         {
             Response.Write("<script type=\"text/javascript\">alert(\"对不起，此网页不能在这里打开，请登录后台操作。\");window.location.href=\"Default.aspx\";</script>");
+            Response.End();
         }
 
 
