@@ -46,7 +46,7 @@ namespace Ralnelia.CMS
             if (Request["delID"] != null)
             {
                 string delIDs = ToIdList(Request["delID"].ToString());
-                int ColumnID2 = (int)Ralnelia_SqlHelper.ExecuteScalar("select top 1 [ColumnID] from [Ralnelia_Info] where [InfoID] in (" + delIDs + ")");
+                int ColumnID2 = Convert.ToInt32(Ralnelia_SqlHelper.ExecuteScalar("select top 1 [ColumnID] from [Ralnelia_Info] where [InfoID] in (" + delIDs + ")"));//已删除时为0
                 string sqlstr = "delete from  [Ralnelia_Info] where [InfoID] in (" + delIDs + ")";
                 Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr);
                 Ralnelia_Html.HtmlColumn(ColumnID2);

@@ -491,6 +491,10 @@ namespace Ralnelia.CMS
 
                 Ralnelia_SqlHelper.ExecuteNonQuery("delete from [Ralnelia_Info] where [ColumnID]=" + mColumnID);
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;//Response.End 结束页面，不是错误
+            }
             catch (Exception ex)
             {
                 HttpContext.Current.Response.Write("Inf_C04<br/>" + ex.Message);
@@ -551,6 +555,10 @@ namespace Ralnelia.CMS
                     }
                 }
 
+            }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;//Response.End 结束页面，不是错误
             }
             catch (Exception ex)
             {
