@@ -1228,7 +1228,7 @@ namespace Ralnelia.CMS
                     if (wehrePicI == 1) { wehrePic = " and [IsPic]=1 "; }
                     if (wehrePicI == 2) { wehrePic = " and [IsPic]=0 "; }
                 }
-                pageRst = ((int)Ralnelia_SqlHelper.ExecuteScalar("SELECT count(*) FROM [Ralnelia_Info] WHERE [IsAudit]=0 and [ColumnID]=" + mColumnID + wehrePic + "") + pageSize - 1) / pageSize;
+                pageRst = Math.Max(1, ((int)Ralnelia_SqlHelper.ExecuteScalar("SELECT count(*) FROM [Ralnelia_Info] WHERE [IsAudit]=0 and [ColumnID]=" + mColumnID + wehrePic + "") + pageSize - 1) / pageSize);//无信息时也生成一页
             }
             catch
             {
@@ -1749,7 +1749,7 @@ namespace Ralnelia.CMS
                 }
                 //sql
                 string sKeys = SqlLikeText(mKeys);
-                string sSQL = "select top " + pageSize + " * from [Ralnelia_Info] where (([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%')) " + wehrePic + " and ([InfoID] not in  (select TOP " + pageSize * (currentPage - 1) + " [InfoID] from [Ralnelia_Info] where ([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%') " + wehrePic + " order by " + wehreBY + "))  order by  " + wehreBY + "";
+                string sSQL = "select top " + pageSize + " * from [Ralnelia_Info] where (([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%')) " + wehrePic + " and ([InfoID] not in  (select TOP " + pageSize * (currentPage - 1) + " [InfoID] from [Ralnelia_Info] where (([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%')) " + wehrePic + " order by " + wehreBY + "))  order by  " + wehreBY + "";
                 SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader(sSQL);
                 while (rsLabels.Read())
                 {
