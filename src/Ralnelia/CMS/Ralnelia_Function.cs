@@ -171,6 +171,14 @@ namespace Ralnelia.CMS
         }
 
         /// <summary>
+        /// 是否为可作配图的图片文件名（jpg、jpeg、gif、png、bmp）
+        /// </summary>
+        public static bool IsPicFile(string mName)
+        {
+            return Regex.IsMatch(mName, @"\.(jpg|jpeg|gif|png|bmp)$", RegexOptions.IgnoreCase);
+        }
+
+        /// <summary>
         /// 文件大小显示
         /// </summary>
         public static string FeileSizeFormat(double mSize)

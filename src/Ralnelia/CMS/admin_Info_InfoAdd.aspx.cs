@@ -78,7 +78,7 @@ namespace Ralnelia.CMS
 
             if (FileUpload1.HasFile)
             {//子目录为年月
-                if (!System.Text.RegularExpressions.Regex.IsMatch(FileUpload1.FileName, @"\.(jpg|jpeg|gif|png|bmp)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                if (!Ralnelia_Function.IsPicFile(FileUpload1.FileName))
                 {
                     Label1.Text = "配图只能是jpg、gif、png或bmp图片";
                     return;

@@ -99,7 +99,7 @@ public class admin_Info_InfoModify : System.Web.UI.Page, System.Web.SessionState
 
         if (this.FileUpload1.HasFile)
         {
-            if (!System.Text.RegularExpressions.Regex.IsMatch(this.FileUpload1.FileName, @"\.(jpg|jpeg|gif|png|bmp)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            if (!Ralnelia_Function.IsPicFile(this.FileUpload1.FileName))
             {
                 Label1.Text = "配图只能是jpg、gif、png或bmp图片";
                 return;
