@@ -181,7 +181,7 @@ namespace Ralnelia.CMS
         /// <summary>
         /// 文件大小显示
         /// </summary>
-        public static string FeileSizeFormat(double mSize)
+        public static string FileSizeFormat(double mSize)
         {
             if (mSize < 1024)
             {

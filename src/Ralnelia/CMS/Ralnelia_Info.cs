@@ -187,7 +187,7 @@ namespace Ralnelia.CMS
                 {
                     thisStr += "<tr onmouseover=\"bgColor='#fbf9d0';\" onmouseout=\"bgColor='#FFFFFF';\"  style=\"cursor:pointer;\">\n";
                     thisStr += "<td class=\"srow\"><a href=\"" + tTemplateDir + fileinfo.Name.ToString() + "\" target=\"_blank\">" + tTemplateDir + fileinfo.Name.ToString() + "</a></td>\n";
-                    thisStr += "<td class=\"srow\">" + Ralnelia_Function.FeileSizeFormat(Convert.ToDouble(fileinfo.Length.ToString())) + "</td>\n";
+                    thisStr += "<td class=\"srow\">" + Ralnelia_Function.FileSizeFormat(fileinfo.Length) + "</td>\n";
                     thisStr += "<td class=\"srow\">" + fileinfo.LastWriteTime.ToString() + "</td>\n";
 
                     thisStr += "<td class=\"srow\" >";
@@ -221,7 +221,7 @@ namespace Ralnelia.CMS
                 rStr = rStr.Substring(rStr.IndexOf(mDir), rStr.Length - rStr.IndexOf(mDir)) + "/";
                 returnStr += "<tr onmouseover=\"bgColor='#fbf9d0';\" onmouseout=\"bgColor='#FFFFFF';\"  style=\"cursor:pointer;\">\n";
                 returnStr += "<td class=\"srow2\"><a href=\"" + rStr + fileinfo.Name.ToString() + "\" target=\"_blank\">" + rStr + fileinfo.Name.ToString() + "</a></td>\n";
-                returnStr += "<td class=\"srow2\">" + Ralnelia_Function.FeileSizeFormat(Convert.ToDouble(fileinfo.Length.ToString())) + "</td>\n";
+                returnStr += "<td class=\"srow2\">" + Ralnelia_Function.FileSizeFormat(fileinfo.Length) + "</td>\n";
                 returnStr += "<td class=\"srow2\">" + fileinfo.LastWriteTime.ToString() + "</td>\n";
 
                 returnStr += "<td class=\"srow2\" >";
