@@ -44,22 +44,22 @@ namespace Ralnelia.CMS
                     NumCount++;
                 }
                 NumCount = 0;
-                List<string> mLink1 = new List<string>();
+                List<string> mAlts = new List<string>();
                 string pat1 = @"alt=""(.*?)""";
                 MatchCollection mc1 = Regex.Matches(mContent, pat1);
                 foreach (Match mm in mc1)
                 {
-                    mLink1.Add(mm.ToString());
+                    mAlts.Add(mm.ToString());
                     mContent = mContent.Replace(mm.ToString(), "【♂" + NumCount.ToString() + "♂】");
                     NumCount++;
                 }
                 NumCount = 0;
-                List<string> mLink2 = new List<string>();
+                List<string> mTitles = new List<string>();
                 string pat2 = @"title=""(.*?)""";
                 MatchCollection mc2 = Regex.Matches(mContent, pat2);
                 foreach (Match mm in mc2)
                 {
-                    mLink2.Add(mm.ToString());
+                    mTitles.Add(mm.ToString());
                     mContent = mContent.Replace(mm.ToString(), "【♀" + NumCount.ToString() + "♀】");
                     NumCount++;
                 }
@@ -104,7 +104,7 @@ namespace Ralnelia.CMS
                     // This assumes the placeholders still appear in the same order and count as
                     // they were created. An index error is swallowed by the catch, which returns
                     // the text as it was given.
-                    mContent = mContent.Replace(mm.ToString(), mLink2[NumCount].ToString());
+                    mContent = mContent.Replace(mm.ToString(), mTitles[NumCount].ToString());
                     NumCount++;
                 }
                 NumCount = 0;
@@ -112,10 +112,9 @@ namespace Ralnelia.CMS
                 MatchCollection mc4 = Regex.Matches(mContent, pat4);
                 foreach (Match mm in mc4)
                 {
-                    mContent = mContent.Replace(mm.ToString(), mLink1[NumCount].ToString());
+                    mContent = mContent.Replace(mm.ToString(), mAlts[NumCount].ToString());
                     NumCount++;
                 }
-                NumCount = 0;
                 string pat3 = @"【♂([\d]+)♀】";
                 MatchCollection mc3 = Regex.Matches(mContent, pat3);
                 foreach (Match mm in mc3)
@@ -123,7 +122,6 @@ namespace Ralnelia.CMS
                     // Anchors are restored by their number: the added links stand in text order,
                     // not in the order they were created.
                     mContent = mContent.Replace(mm.ToString(), mLink[Convert.ToInt32(mm.Groups[1].Value)].ToString());
-                    NumCount++;
                 }
             }catch{mContent=mSource;}
             return mContent;

@@ -941,13 +941,12 @@ namespace Ralnelia.CMS
             string str = "";
             try
             {
-                int ntype = 0;
-                int parentID = mColumnID;
+                int listParentID = 0;
                 string noColumnID = "0";
                 string CurLinkerNo = "";
                 if (mColumnID > 0)
                 {
-                    ntype = (int)Ralnelia_SqlHelper.ExecuteScalar("select [ParentID] from [Ralnelia_Column] where [ColumnID]=" + mColumnID + "");
+                    listParentID = (int)Ralnelia_SqlHelper.ExecuteScalar("select [ParentID] from [Ralnelia_Column] where [ColumnID]=" + mColumnID + "");
                 }
                 string strTag = "";
                 string strHtml = "";
@@ -959,11 +958,11 @@ namespace Ralnelia.CMS
                     {
                         if (string.Compare(strPage[0].ToString(), "-1") == 0)
                         {
-                            ntype = parentID;
+                            listParentID = mColumnID;
                         }
                         else
                         {
-                            ntype = Ralnelia_Function.ExportNumber(strPage[0].ToString(), ntype);
+                            listParentID = Ralnelia_Function.ExportNumber(strPage[0].ToString(), listParentID);
                         }
                     }
                     if (strPage.Length >= 2)
@@ -981,8 +980,8 @@ namespace Ralnelia.CMS
                 }
                 strHtml = TagStr.Substring(TagStr.IndexOf(")") + 2).Replace("{/ralnelia:column}", "");
                 int CurColumn = 1;
-                int Lcount = (int)Ralnelia_SqlHelper.ExecuteScalar("select count(*) from [Ralnelia_Column] where  [ParentID]=" + ntype + " and  ([ColumnID] not in(" + noColumnID + "))");
-                SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Column] where  [ParentID]=" + ntype + " and  ([ColumnID] not in(" + noColumnID + ")) order by [OrderID],[ColumnID]");
+                int Lcount = (int)Ralnelia_SqlHelper.ExecuteScalar("select count(*) from [Ralnelia_Column] where  [ParentID]=" + listParentID + " and  ([ColumnID] not in(" + noColumnID + "))");
+                SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Column] where  [ParentID]=" + listParentID + " and  ([ColumnID] not in(" + noColumnID + ")) order by [OrderID],[ColumnID]");
                 int i = 0;
                 while (rsLabels.Read())
                 {
@@ -1474,8 +1473,8 @@ namespace Ralnelia.CMS
                 if (mParentID > 0)
                 {
                     //判断是不是左侧第一个栏目
-                    int mParentID0 = (int)Ralnelia_SqlHelper.ExecuteScalar("select top 1 [ColumnID] from [Ralnelia_Column] where [ParentID]=" + mParentID + " order by [OrderID],[ColumnID]");
-                    if (mParentID0 == mColumnID)
+                    int firstColumnID = (int)Ralnelia_SqlHelper.ExecuteScalar("select top 1 [ColumnID] from [Ralnelia_Column] where [ParentID]=" + mParentID + " order by [OrderID],[ColumnID]");
+                    if (firstColumnID == mColumnID)
                     {
                         int colType = (int)Ralnelia_SqlHelper.ExecuteScalar("select [ColumnType] from [Ralnelia_Column] where [ColumnID]=" + mParentID + "");
                         int colDepth = (int)Ralnelia_SqlHelper.ExecuteScalar("select [Depth] from [Ralnelia_Column] where [ColumnID]=" + mParentID + "");

@@ -542,11 +542,11 @@ namespace Ralnelia.CMS
                     if (DownNearColumnID != 0)
                     {
                         int numColumn = GetNum(mColumnID);
-                        int numUpNearColumn = GetNum(DownNearColumnID);
-                        String upColumnIDList = AGetColumnID(mColumnID);
-                        String upNearColumnIDList = AGetColumnID(DownNearColumnID);
-                        Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]+" + numUpNearColumn + " where [ColumnID] in (" + upColumnIDList + ")");
-                        Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]-" + numColumn + " where [ColumnID] in (" + upNearColumnIDList + ")");
+                        int numDownNearColumn = GetNum(DownNearColumnID);
+                        String downColumnIDList = AGetColumnID(mColumnID);
+                        String downNearColumnIDList = AGetColumnID(DownNearColumnID);
+                        Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]+" + numDownNearColumn + " where [ColumnID] in (" + downColumnIDList + ")");
+                        Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]-" + numColumn + " where [ColumnID] in (" + downNearColumnIDList + ")");
                     }
                     else
                     {
@@ -730,7 +730,7 @@ namespace Ralnelia.CMS
         }
 
 
-        public static string Stemplate = "info、admin、xml、common、bin、qwxeditor、Template、UploadFile、aspnet_client、cache";
+        public static string SystemDirs = "info、admin、xml、common、bin、qwxeditor、Template、UploadFile、aspnet_client、cache";
 
 
         public static String LabelList()

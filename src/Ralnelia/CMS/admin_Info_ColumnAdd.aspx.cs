@@ -59,7 +59,7 @@ namespace Ralnelia.CMS
             {
                 Depth = (int)Ralnelia_SqlHelper.ExecuteScalar("select [Depth] from [Ralnelia_Column] where [ColumnID]=" + ParentID + "") + 1;
             }
-            if (Ralnelia_Info.Stemplate.IndexOf(ColumnDir) > -1)
+            if (Ralnelia_Info.SystemDirs.IndexOf(ColumnDir) > -1)
             {
                 Label2.Text ="栏目目录重复或无法使用";
                 return;

@@ -60,8 +60,8 @@ namespace Ralnelia.CMS
             int ColumnID = Ralnelia_Function.RequestIsNumber("ColumnID");
             int ParentID = System.Convert.ToInt32(Request["ParentID"].ToString());
             int OldParentID = System.Convert.ToInt32(this.OldParentID.Text.ToString());
-            int cS = (int)Ralnelia_SqlHelper.ExecuteScalar("select count(*) from [Ralnelia_Column] where [ParentID]=" + ColumnID + "");
-            if (ParentID != OldParentID && cS > 0)
+            int childCount = (int)Ralnelia_SqlHelper.ExecuteScalar("select count(*) from [Ralnelia_Column] where [ParentID]=" + ColumnID + "");
+            if (ParentID != OldParentID && childCount > 0)
             {
                 Label1.Text ="想要改变上级栏目，先删除或修改自己的下级栏目";
                 return;
@@ -90,7 +90,7 @@ namespace Ralnelia.CMS
             {
                 Depth = (int)Ralnelia_SqlHelper.ExecuteScalar("select [Depth] from [Ralnelia_Column] where [ColumnID]=" + ParentID + "") + 1;
             }
-            if (Ralnelia_Info.Stemplate.IndexOf(ColumnDir) > -1)
+            if (Ralnelia_Info.SystemDirs.IndexOf(ColumnDir) > -1)
             {
                 Label2.Text ="栏目目录重复或无法使用";
                 return;
