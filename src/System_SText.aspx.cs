@@ -96,8 +96,7 @@ public partial class admin_System_SText : System.Web.UI.Page
         }
         try
         {
-            System.IO.StreamWriter sw = null;
-            sw = new System.IO.StreamWriter(System.Web.HttpContext.Current.Server.MapPath(filePath), false, System.Text.Encoding.GetEncoding("utf-8"));
+            System.IO.StreamWriter sw = new System.IO.StreamWriter(System.Web.HttpContext.Current.Server.MapPath(filePath), false, System.Text.Encoding.GetEncoding("utf-8"));
             sw.Write(fileContent);
             sw.Flush();
             sw.Close();

@@ -136,8 +136,7 @@ namespace Ralnelia.CMS
             string mStr="";
             try
             {
-                string TagSring=mTags;
-                string[] TagAll=TagSring.Split(',');
+                string[] TagAll=mTags.Split(',');
                 // Sorts by length, longest first. For example "abc,ab" stays "abc,ab".
                 Array.Sort(TagAll,delegate(string str1,string str2) { 
                     return str2.Length-str1.Length;
@@ -266,8 +265,7 @@ namespace Ralnelia.CMS
             {
                 if(string.Compare(HtmlPath,"")!=0)
                 {
-                    System.IO.StreamReader sr = null;
-                    sr = new System.IO.StreamReader(HttpContext.Current.Server.MapPath(HtmlPath), System.Text.Encoding.GetEncoding("utf-8"));
+                    System.IO.StreamReader sr = new System.IO.StreamReader(HttpContext.Current.Server.MapPath(HtmlPath), System.Text.Encoding.GetEncoding("utf-8"));
                     mStr=sr.ReadToEnd();
                     sr.Close();
                 }
@@ -285,8 +283,7 @@ namespace Ralnelia.CMS
             int mInt=0;
             try
             {
-                string emStr=mStr;
-                emStr=emStr.Replace(mKey,"");
+                string emStr=mStr.Replace(mKey,"");
                 int mInteger=mStr.Length-emStr.Length;
                 if(mInteger>0)
                 {

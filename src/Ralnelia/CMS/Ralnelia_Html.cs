@@ -126,8 +126,7 @@ namespace Ralnelia.CMS
                 if (string.Compare(HtmlPath, "") != 0)
                 {
                     //同样，采用StreamReader类来读取服务器上的HTML模板文件
-                    StreamReader objHtml = null;
-                    objHtml = new StreamReader(HttpContext.Current.Server.MapPath(HtmlPath), Encoding.GetEncoding("utf-8"));//指定读取文本格式
+                    StreamReader objHtml = new StreamReader(HttpContext.Current.Server.MapPath(HtmlPath), Encoding.GetEncoding("utf-8"));//指定读取文本格式
                     returnStr = objHtml.ReadToEnd();
                     objHtml.Close();
                     returnStr = returnStr.Replace("\n", "【■▲■】");
@@ -159,8 +158,7 @@ namespace Ralnelia.CMS
                     fileContent = CodeCompress(fileContent);
                 }
                 //创建文件
-                StreamWriter stream = null;
-                stream = new StreamWriter(HttpContext.Current.Server.MapPath(filePath), false, Encoding.GetEncoding("utf-8"));
+                StreamWriter stream = new StreamWriter(HttpContext.Current.Server.MapPath(filePath), false, Encoding.GetEncoding("utf-8"));
                 stream.Write(fileContent);
 
                 stream.Flush();
@@ -196,7 +194,6 @@ namespace Ralnelia.CMS
         //替换网址
         private static string SiteE(string strHtml)
         {
-            string returnStr = "";
             try
             {
                 strHtml = strHtml.Replace("{site:url}", Ralnelia_Function.XMLRead("/xml/webconfig.config", "configuration.SiteUrl"));
@@ -216,14 +213,12 @@ namespace Ralnelia.CMS
                 HttpContext.Current.Response.Write("Htm_E01" + "<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
             }
-            returnStr = strHtml;
-            return returnStr;
+            return strHtml;
         }
 
         //自定义标签替换第二步(性能优化)
         private static string LabelE(string strHtml)
         {
-            string returnStr = "";
             try
             {
                 strHtml = strHtml.Replace("{site:name}", Ralnelia_Function.XMLRead("/xml/webconfig.config", "configuration.SiteName"));
@@ -243,14 +238,12 @@ namespace Ralnelia.CMS
                 HttpContext.Current.Response.Write("Htm_E01" + "<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
             }
-            returnStr = strHtml;
-            return returnStr;
+            return strHtml;
         }
 
         //替换{column}
         private static string ColumnE(string strHtml, int mColumnID)
         {
-            string returnStr = "";
             try
             {
                 SqlDataReader rsColumn = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Column] where [ColumnID]=" + mColumnID + "");
@@ -280,13 +273,11 @@ namespace Ralnelia.CMS
                 HttpContext.Current.Response.Write("Htm_E02" + "<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
             }
-            returnStr = strHtml;
-            return returnStr;
+            return strHtml;
         }
         //替换{info}
         private static string InfoE(string strHtml, int mInfoID)
         {
-            string returnStr = "";
             try
             {
                 SqlDataReader rsInfo = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Info] where [InfoID]=" + mInfoID + "");
@@ -327,8 +318,7 @@ namespace Ralnelia.CMS
                 HttpContext.Current.Response.Write("Htm_E03" + "<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
             }
-            returnStr = strHtml;
-            return returnStr;
+            return strHtml;
         }
         //信息-标题截取
         private static string InfoTitleE(string returnStr, string mTitle)
@@ -431,7 +421,6 @@ namespace Ralnelia.CMS
         //替换{next}{perve}
         private static string PNextE(string strHtml, int mInfoID, int mColumnID)
         {
-            string returnStr = "";
             try
             {
                 SqlDataReader rsPNext = Ralnelia_SqlHelper.ExecuteReader("select top 1 * from [Ralnelia_Info] where [IsAudit]=0 and [ColumnID]=" + mColumnID + " and [InfoID]>" + mInfoID + " order by [InfoID] ASC");
@@ -467,8 +456,7 @@ namespace Ralnelia.CMS
                 HttpContext.Current.Response.Write("Htm_E04" + "<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
             }
-            returnStr = strHtml;
-            return returnStr;
+            return strHtml;
         }
         //(CSS代码)相对路径
         private static string comp_css(string strHtml)
@@ -1519,7 +1507,6 @@ namespace Ralnelia.CMS
         //替换{info}
         private static string SearchInfo(string strHtml, string mKeys, int mInfoID)
         {
-            string returnStr = "";
             try
             {
                 SqlDataReader rsInfo = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Info] where [InfoID]=" + mInfoID + "");
@@ -1551,8 +1538,7 @@ namespace Ralnelia.CMS
                 HttpContext.Current.Response.Write("S01.1" + "<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
             }
-            returnStr = strHtml;
-            return returnStr;
+            return strHtml;
         }
 
         //信息-标题截取

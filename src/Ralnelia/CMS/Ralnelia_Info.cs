@@ -108,8 +108,7 @@ namespace Ralnelia.CMS
             String tStr = "";
             try
             {
-                StreamReader sr = null;
-                sr = new StreamReader(HttpContext.Current.Server.MapPath(TemplatePath), Encoding.GetEncoding("utf-8"));
+                StreamReader sr = new StreamReader(HttpContext.Current.Server.MapPath(TemplatePath), Encoding.GetEncoding("utf-8"));
                 tStr = sr.ReadToEnd();
                 sr.Close();
             }
@@ -130,8 +129,7 @@ namespace Ralnelia.CMS
             }
             try
             {
-                StreamWriter sw = null;
-                sw = new StreamWriter(HttpContext.Current.Server.MapPath(mTemplateDir) + mTemplateName, false, Encoding.GetEncoding("utf-8"));
+                StreamWriter sw = new StreamWriter(HttpContext.Current.Server.MapPath(mTemplateDir) + mTemplateName, false, Encoding.GetEncoding("utf-8"));
                 sw.Write(mTemplateContent);
                 sw.Flush();
                 sw.Close();
@@ -152,8 +150,7 @@ namespace Ralnelia.CMS
             }
             try
             {
-                StreamWriter sw = null;
-                sw = new StreamWriter(HttpContext.Current.Server.MapPath(mTemplatePath), false, Encoding.GetEncoding("utf-8"));
+                StreamWriter sw = new StreamWriter(HttpContext.Current.Server.MapPath(mTemplatePath), false, Encoding.GetEncoding("utf-8"));
                 sw.Write(mTemplateContent);
                 sw.Flush();
                 sw.Close();

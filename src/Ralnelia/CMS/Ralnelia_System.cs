@@ -357,9 +357,8 @@ namespace Ralnelia.CMS
             {
                 Ralnelia_Function.FolderCreat("/backup/");
 
-                string mDbName = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbName").ToString();
-                string mDbPath1 = "/backup/";
-                string mDbPath = mDbPath1 + DateTime.Now.ToString("yyyyMMdd") + ".bak";
+                string mDbName = Ralnelia_Function.XMLRead("/xml/dbconfig.config", "BaseConfig.DbName");
+                string mDbPath = "/backup/" + DateTime.Now.ToString("yyyyMMdd") + ".bak";
                 string backstr = "use master backup database [" + mDbName + "] to disk='" + HttpContext.Current.Server.MapPath(mDbPath) + "'";
 
                 theReader = Ralnelia_SqlHelper.ExecuteReader("select * from [Ralnelia_Database] where [DbName]='" + DateTime.Now.ToString("yyyy-MM-dd") + "'");

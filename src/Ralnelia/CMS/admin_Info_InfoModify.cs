@@ -108,8 +108,7 @@ public class admin_Info_InfoModify : System.Web.UI.Page, System.Web.SessionState
             {
                 string filePath = "/upfile/syspic/"; DateTime dtNow = System.DateTime.Now;
                 infoPic = filePath + dtNow.ToString("yyyyMM") + "/" + Ralnelia_Function.GetFileName(this.FileUpload1.FileName);
-                string scrPath = "/upfile/syspic/"; DateTime dtNow2 = System.DateTime.Now;
-                Ralnelia_Function.FolderCreat(scrPath + dtNow2.ToString("yyyyMM") + "/");
+                Ralnelia_Function.FolderCreat(filePath + dtNow.ToString("yyyyMM") + "/");
                 this.FileUpload1.SaveAs(Server.MapPath(infoPic));
 
                 this.FileUpload1.Dispose();
