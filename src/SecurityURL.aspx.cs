@@ -24,8 +24,8 @@ public partial class admin_SecurityURL : System.Web.UI.Page
             string ssUrl = Request["sUrl"].ToString();
             if (Request.Cookies["SecurityID"] != null)
             {
-                string thisUl = "main.aspx?id=" + Request.Cookies["SecurityID"].Value.ToString();
-                if (ssUrl.LastIndexOf(thisUl) < 1)
+                string thisUrl = "main.aspx?id=" + Request.Cookies["SecurityID"].Value.ToString();
+                if (ssUrl.LastIndexOf(thisUrl) < 1)
                 {
                     Response.Write("30001");
                 }

@@ -170,7 +170,7 @@ namespace Ralnelia.CMS
             {
                 // Collects at most 5 tags. Words occurring more than 4 times are taken first, then
                 // more than 3 times, and so on down to at least once.
-                int mTagCounr=5;//显示个数
+                int mTagCount=5;//显示个数
                 int[] moption=new int[]{4,3,2,1,0};
                 string mPath="/xml/alinks.config";
                 // The keyword list is pipe-separated. If the file cannot be read, HtmlRead's
@@ -182,7 +182,7 @@ namespace Ralnelia.CMS
                 {
                     foreach(string tag in mTabsArray)
                     {
-                        if(mCount>=mTagCounr){break;}
+                        if(mCount>=mTagCount){break;}
                         if(FindKeyNum(mStr,tag)>k)
                         {
                             // Substring check: a word contained in an already chosen tag is
@@ -194,7 +194,7 @@ namespace Ralnelia.CMS
                             }
                         }
                     }
-                    if(mCount>=mTagCounr){break;}
+                    if(mCount>=mTagCount){break;}
                 }
                 if(mStrCnt.Length>1)
                 {
@@ -218,7 +218,7 @@ namespace Ralnelia.CMS
             string mStrCnt="";
             try
             {
-                int mTagCounr=5;//显示个数
+                int mTagCount=5;//显示个数
                 int[] moption=new int[]{4,3,2,1,0};
                 string mPath="/xml/qwords.config";
                 string mTabs=HtmlRead(mPath).Trim();
@@ -228,7 +228,7 @@ namespace Ralnelia.CMS
                 {
                     foreach(string tag in mTabsArray)
                     {
-                        if(mCount>=mTagCounr){break;}
+                        if(mCount>=mTagCount){break;}
                         if(FindKeyNum(mStr,tag)>k)
                         {
                             if(mStrCnt.IndexOf(tag)<0)
@@ -238,7 +238,7 @@ namespace Ralnelia.CMS
                             }
                         }
                     }
-                    if(mCount>=mTagCounr){break;}
+                    if(mCount>=mTagCount){break;}
                 }
                 if(mStrCnt.Length>1)
                 {

@@ -709,21 +709,21 @@ namespace Ralnelia.CMS
                 string[] strPage = strTag.Split(',');
                 int pageSize = Ralnelia_Function.ExportNumber(strPage[0].ToString(), 5);//条数
                 //图
-                string wehrePic = "";
+                string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wehrePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
-                    if (wehrePicI == 1) { wehrePic = " and [IsPic]=1 "; }
-                    if (wehrePicI == 2) { wehrePic = " and [IsPic]=0 "; }
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
+                    if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
                 //排序
-                string wehreBY = "[PubTime] DESC,[InfoID] DESC";
+                string orderBY = "[PubTime] DESC,[InfoID] DESC";
                 if (strPage.Length > 2)
                 {
-                    int wehreBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
-                    if (wehreBYI == 1) { wehreBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
-                    if (wehreBYI == 2) { wehreBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
-                    if (wehreBYI == 7)
+                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
+                    if (orderBYI == 1) { orderBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
+                    if (orderBYI == 2) { orderBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
+                    if (orderBYI == 7)
                     {
                         //随机读取
                         int startID = 1;
@@ -734,7 +734,7 @@ namespace Ralnelia.CMS
                             endID = maxID;
                         }
 
-                        wehrePic = wehrePic + " and [InfoID] in (" + RandomID(startID, maxID, endID) + ") ";
+                        wherePic = wherePic + " and [InfoID] in (" + RandomID(startID, maxID, endID) + ") ";
                     }
                 }
                 //栏目
@@ -742,15 +742,15 @@ namespace Ralnelia.CMS
                 {
                     if (string.Compare("", strPage[3].ToString()) != 0 & string.Compare("0", strPage[3].ToString()) != 0)
                     {
-                        wehrePic = wehrePic + " and [ColumnID] in (" + strPage[3].ToString().Replace("|", ",").Replace("-", ",").Trim() + ") ";
+                        wherePic = wherePic + " and [ColumnID] in (" + strPage[3].ToString().Replace("|", ",").Replace("-", ",").Trim() + ") ";
                     }
                     else
                     {
-                        wehrePic = wehrePic + " and [ColumnID] in (" + GetAColumnID() + ") ";
+                        wherePic = wherePic + " and [ColumnID] in (" + GetAColumnID() + ") ";
                     }
                 }
                 strHtml = TagStr.Substring(TagStr.IndexOf(")") + 2).Replace("{/ralnelia:loop}", "");
-                SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader("select top " + pageSize + " * from [Ralnelia_Info] where [IsAudit]=0 " + wehrePic + " order by " + wehreBY + "");
+                SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader("select top " + pageSize + " * from [Ralnelia_Info] where [IsAudit]=0 " + wherePic + " order by " + orderBY + "");
                 while (rsLabels.Read())
                 {
                     string tmpS = InfoE(strHtml, System.Convert.ToInt32(rsLabels["InfoID"].ToString()));
@@ -851,7 +851,7 @@ namespace Ralnelia.CMS
             string str = "";
             try
             {
-                string strWher = "";
+                string strWhere = "";
                 string mKeys = (string)Ralnelia_SqlHelper.ExecuteScalar("select [Keywords] from [Ralnelia_Info] where [InfoID]=" + mInfoID + "");
                 mKeys = mKeys.Trim().Replace("，", ",");
                 if (string.Compare("", mKeys) != 0)
@@ -860,11 +860,11 @@ namespace Ralnelia.CMS
                     for (int i = 0; i < mKeysArr.Length; i++)
                     {
                         if (i == 0)
-                            strWher = strWher + " ([Title] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') ";
+                            strWhere = strWhere + " ([Title] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') ";
                         else
-                            strWher = strWher + " or ([Title] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') ";
+                            strWhere = strWhere + " or ([Title] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') ";
                     }
-                    strWher = " and ( " + strWher + " )";
+                    strWhere = " and ( " + strWhere + " )";
                 }
                 //取消栏目下的限制
                 string mColumnID = GetAColumnID();
@@ -874,15 +874,15 @@ namespace Ralnelia.CMS
                 string[] strPage = strTag.Split(',');
                 int pageSize = Ralnelia_Function.ExportNumber(strPage[0].ToString(), 5);//条数
                 //图
-                string wehrePic = "";
+                string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wehrePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
-                    if (wehrePicI == 1) { wehrePic = " and [IsPic]=1 "; }
-                    if (wehrePicI == 2) { wehrePic = " and [IsPic]=0 "; }
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
+                    if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
                 strHtml = TagStr.Substring(TagStr.IndexOf(")") + 2).Replace("{/ralnelia:about}", "");
-                SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader("select top " + pageSize + " * from [Ralnelia_Info] where [IsAudit]=0 and [InfoID]<>" + mInfoID + " and [ColumnID] in (" + mColumnID + ") " + wehrePic + strWher + " order by [PubTime] DESC,[InfoID] DESC");
+                SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader("select top " + pageSize + " * from [Ralnelia_Info] where [IsAudit]=0 and [InfoID]<>" + mInfoID + " and [ColumnID] in (" + mColumnID + ") " + wherePic + strWhere + " order by [PubTime] DESC,[InfoID] DESC");
                 while (rsLabels.Read())
                 {
                     string tmpS = InfoE(strHtml, System.Convert.ToInt32(rsLabels["InfoID"].ToString()));
@@ -1037,7 +1037,7 @@ namespace Ralnelia.CMS
             }
             string strHtml = "";
             string htmlPath = "";
-            string vsitPath = "";
+            string visitPath = "";
 
             SqlDataReader Ralnelia_rsInfos = Ralnelia_SqlHelper.ExecuteReader("Select * from [Ralnelia_Info] where [InfoID]=" + mInfoID);
             if (Ralnelia_rsInfos.Read())
@@ -1055,23 +1055,23 @@ namespace Ralnelia.CMS
                     //URL链接（相对网站根路径文件文件夹位置）
                     if (System.Convert.ToInt32(rsColumn["ColumnType"].ToString()) == 2)
                     {
-                        vsitPath = GetFileUrl(1, rsColumn["ColumnDir"].ToString(), System.Convert.ToDateTime(Ralnelia_rsInfos["AddTime"].ToString()), mVisitFile);
-                        htmlPath = GetFilePath(vsitPath, 0);
+                        visitPath = GetFileUrl(1, rsColumn["ColumnDir"].ToString(), System.Convert.ToDateTime(Ralnelia_rsInfos["AddTime"].ToString()), mVisitFile);
+                        htmlPath = GetFilePath(visitPath, 0);
                     }
                     else
                     {
-                        vsitPath = GetFileUrl(2, rsColumn["ColumnDir"].ToString(), System.Convert.ToDateTime(Ralnelia_rsInfos["AddTime"].ToString()), mVisitFile);
-                        htmlPath = GetFilePath(vsitPath, 0);
+                        visitPath = GetFileUrl(2, rsColumn["ColumnDir"].ToString(), System.Convert.ToDateTime(Ralnelia_rsInfos["AddTime"].ToString()), mVisitFile);
+                        htmlPath = GetFilePath(visitPath, 0);
                         if (mUpdateID == 0)
                         {
-                            Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [VisitUrl]='" + SqlText(vsitPath) + "' where [ColumnID]=" + System.Convert.ToInt32(Ralnelia_rsInfos["ColumnID"].ToString()) + "");
-                            FVisitURL(System.Convert.ToInt32(Ralnelia_rsInfos["ColumnID"].ToString()), vsitPath);
+                            Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [VisitUrl]='" + SqlText(visitPath) + "' where [ColumnID]=" + System.Convert.ToInt32(Ralnelia_rsInfos["ColumnID"].ToString()) + "");
+                            FVisitURL(System.Convert.ToInt32(Ralnelia_rsInfos["ColumnID"].ToString()), visitPath);
                         }
                     }
                 }
                 rsColumn.Close();
                 rsColumn.Dispose();
-                Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Info] set [VisitUrl]='" + SqlText(vsitPath) + "' where [InfoID]=" + mInfoID + "");
+                Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Info] set [VisitUrl]='" + SqlText(visitPath) + "' where [InfoID]=" + mInfoID + "");
                 strHtml = strHtml.Replace("{info:views}", "{info:views_tj}");//去掉计数器
                 strHtml = f_loop(strHtml);
                 strHtml = f_about(strHtml, mInfoID);
@@ -1113,11 +1113,11 @@ namespace Ralnelia.CMS
                     strHtml = HtmlRead(dbHtml["ColumnTemplate"].ToString());
                     string pageHtml = "";
                     string htmlPath = "";
-                    string vsitPath = "";
+                    string visitPath = "";
 
                     //URL链接
-                    vsitPath = GetFileUrl(3, dbHtml["ColumnDir"].ToString(), DateTime.Now, "");
-                    FVisitURL(mColumnID, vsitPath);
+                    visitPath = GetFileUrl(3, dbHtml["ColumnDir"].ToString(), DateTime.Now, "");
+                    FVisitURL(mColumnID, visitPath);
 
                     string match = "\\{ralnelia:list\\(.*?\\{\\/ralnelia:list\\}";
                     MatchCollection mSTR = Regex.Matches(strHtml, match);
@@ -1127,7 +1127,7 @@ namespace Ralnelia.CMS
                         int PageCount = GetPageNum(message, mColumnID);
                         for (int i = 0; i < PageCount; i++)
                         {
-                            htmlPath = GetFilePath(vsitPath, i + 1);//完整文件路径
+                            htmlPath = GetFilePath(visitPath, i + 1);//完整文件路径
                             pageHtml = strHtml;
                             pageHtml = pageHtml.Replace(message, pageList(message, mColumnID, i + 1));//list
                             pageHtml = pageHtml.Replace("{ralnelia:page}", HtmlPage(htmlPath.Substring(0, htmlPath.LastIndexOf("/") + 1), PageCount, i + 1));//翻页
@@ -1138,7 +1138,7 @@ namespace Ralnelia.CMS
                             HtmlCreate(pageHtml, htmlPath);//生成静态
                         }
                     }
-                    Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [VisitURL]='" + SqlText(vsitPath) + "' where [ColumnID]=" + mColumnID + "");
+                    Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [VisitURL]='" + SqlText(visitPath) + "' where [ColumnID]=" + mColumnID + "");
                 }
                 dbHtml.Close();
                 dbHtml.Dispose();
@@ -1161,25 +1161,25 @@ namespace Ralnelia.CMS
                 string[] strPage = strTag.Split(',');
                 int pageSize = System.Convert.ToInt32(strPage[0].ToString());//条数
                 //图
-                string wehrePic = "";
+                string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wehrePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
-                    if (wehrePicI == 1) { wehrePic = " and [IsPic]=1 "; }
-                    if (wehrePicI == 2) { wehrePic = " and [IsPic]=0 "; }
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
+                    if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
                 //排序
-                string wehreBY = "[PubTime] DESC,[InfoID] DESC";
+                string orderBY = "[PubTime] DESC,[InfoID] DESC";
                 if (strPage.Length > 2)
                 {
-                    int wehreBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
-                    if (wehreBYI == 1) { wehreBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
-                    if (wehreBYI == 2) { wehreBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
+                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
+                    if (orderBYI == 1) { orderBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
+                    if (orderBYI == 2) { orderBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
                 }
 
                 strHtml = TagStr.Substring(TagStr.IndexOf(")") + 2).Replace("{/ralnelia:list}", "");
                 //sql
-                string sSQL = "SELECT TOP " + pageSize + " * FROM [Ralnelia_Info] WHERE [IsAudit]=0 and [ColumnID]=" + mColumnID + wehrePic + " and ([InfoID] NOT IN (SELECT TOP " + pageSize * (currentPage - 1) + " [InfoID] FROM [Ralnelia_Info] where [IsAudit]=0 and [ColumnID]=" + mColumnID + wehrePic + "  ORDER BY " + wehreBY + ")) ORDER BY " + wehreBY + "";
+                string sSQL = "SELECT TOP " + pageSize + " * FROM [Ralnelia_Info] WHERE [IsAudit]=0 and [ColumnID]=" + mColumnID + wherePic + " and ([InfoID] NOT IN (SELECT TOP " + pageSize * (currentPage - 1) + " [InfoID] FROM [Ralnelia_Info] where [IsAudit]=0 and [ColumnID]=" + mColumnID + wherePic + "  ORDER BY " + orderBY + ")) ORDER BY " + orderBY + "";
                 SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader(sSQL);
                 while (rsLabels.Read())
                 {
@@ -1208,14 +1208,14 @@ namespace Ralnelia.CMS
                 string[] strPage = TLabels.Split(',');
                 int pageSize = Convert.ToInt32(strPage[0].ToString());//条数
                 //图
-                string wehrePic = "";
+                string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wehrePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
-                    if (wehrePicI == 1) { wehrePic = " and [IsPic]=1 "; }
-                    if (wehrePicI == 2) { wehrePic = " and [IsPic]=0 "; }
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
+                    if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
-                pageRst = Math.Max(1, ((int)Ralnelia_SqlHelper.ExecuteScalar("SELECT count(*) FROM [Ralnelia_Info] WHERE [IsAudit]=0 and [ColumnID]=" + mColumnID + wehrePic + "") + pageSize - 1) / pageSize);//无信息时也生成一页
+                pageRst = Math.Max(1, ((int)Ralnelia_SqlHelper.ExecuteScalar("SELECT count(*) FROM [Ralnelia_Info] WHERE [IsAudit]=0 and [ColumnID]=" + mColumnID + wherePic + "") + pageSize - 1) / pageSize);//无信息时也生成一页
             }
             catch
             {
@@ -1717,24 +1717,24 @@ namespace Ralnelia.CMS
                 string[] strPage = strTag.Split(',');
                 int pageSize = System.Convert.ToInt32(strPage[0].ToString());//条数
                 //图
-                string wehrePic = "";
+                string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wehrePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
-                    if (wehrePicI == 1) { wehrePic = " and [IsPic]=1 "; }
-                    if (wehrePicI == 2) { wehrePic = " and [IsPic]=0 "; }
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
+                    if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
                 //排序
-                string wehreBY = "[PubTime] DESC,[InfoID] DESC";
+                string orderBY = "[PubTime] DESC,[InfoID] DESC";
                 if (strPage.Length > 2)
                 {
-                    int wehreBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
-                    if (wehreBYI == 1) { wehreBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
-                    if (wehreBYI == 2) { wehreBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
+                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
+                    if (orderBYI == 1) { orderBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
+                    if (orderBYI == 2) { orderBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
                 }
                 //sql
                 string sKeys = SqlLikeText(mKeys);
-                string sSQL = "select top " + pageSize + " * from [Ralnelia_Info] where (([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%')) " + wehrePic + " and ([InfoID] not in  (select TOP " + pageSize * (currentPage - 1) + " [InfoID] from [Ralnelia_Info] where (([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%')) " + wehrePic + " order by " + wehreBY + "))  order by  " + wehreBY + "";
+                string sSQL = "select top " + pageSize + " * from [Ralnelia_Info] where (([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%')) " + wherePic + " and ([InfoID] not in  (select TOP " + pageSize * (currentPage - 1) + " [InfoID] from [Ralnelia_Info] where (([IsAudit]=0 and [Title] like '%" + sKeys + "%') or ([IsAudit]=0 and [Intro] like '%" + sKeys + "%') or ([IsAudit]=0 and [Keywords] like '%" + sKeys + "%')) " + wherePic + " order by " + orderBY + "))  order by  " + orderBY + "";
                 SqlDataReader rsLabels = Ralnelia_SqlHelper.ExecuteReader(sSQL);
                 while (rsLabels.Read())
                 {

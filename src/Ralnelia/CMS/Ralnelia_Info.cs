@@ -348,21 +348,21 @@ namespace Ralnelia.CMS
             try
             {
                 int toColumnOrder = GetOrderID_Rec(mParentID);//获取待移动栏目栏目树结构最大值
-                int columOrder = (int)Ralnelia_SqlHelper.ExecuteScalar("select [OrderID] from [Ralnelia_Column] where [ColumnID]=" + mColumnID);//获取当前栏目编号
+                int columnOrder = (int)Ralnelia_SqlHelper.ExecuteScalar("select [OrderID] from [Ralnelia_Column] where [ColumnID]=" + mColumnID);//获取当前栏目编号
                 int oldColumnParentID = (int)Ralnelia_SqlHelper.ExecuteScalar("select [ParentID] from [Ralnelia_Column] where [ColumnID]=" + mColumnID);
-                if (oldColumnParentID == mParentID | columOrder == toColumnOrder)//情况1[本次移动不改变栏目树结构/(或移动至同一父结点下，或移动至自己)] 情况2[栏目序号不变]
+                if (oldColumnParentID == mParentID | columnOrder == toColumnOrder)//情况1[本次移动不改变栏目树结构/(或移动至同一父结点下，或移动至自己)] 情况2[栏目序号不变]
                 {
-                    thisRst = columOrder;
+                    thisRst = columnOrder;
                 }
-                else if (columOrder < toColumnOrder)//情况3[栏目序号变大]
+                else if (columnOrder < toColumnOrder)//情况3[栏目序号变大]
                 {
                     thisRst = toColumnOrder;
-                    Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]-1 where [OrderID]>" + columOrder + " and [OrderID]<" + (toColumnOrder + 1));
+                    Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]-1 where [OrderID]>" + columnOrder + " and [OrderID]<" + (toColumnOrder + 1));
                 }
-                else if (columOrder > toColumnOrder)//情况4[栏目序号变小]
+                else if (columnOrder > toColumnOrder)//情况4[栏目序号变小]
                 {
                     thisRst = toColumnOrder + 1;
-                    Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]+1 where [OrderID]>" + toColumnOrder + " and [OrderID]<" + columOrder);
+                    Ralnelia_SqlHelper.ExecuteNonQuery("update [Ralnelia_Column] set [OrderID]=[OrderID]+1 where [OrderID]>" + toColumnOrder + " and [OrderID]<" + columnOrder);
                 }
             }
             catch (Exception ex)
