@@ -25,7 +25,7 @@ public partial class admin_SecurityOnlines : System.Web.UI.Page
         }
         else
         {
-            if (string.Compare(Session.SessionID.ToString(), Request.Cookies["Admin"]["loginSessionID"].ToString()) != 0)
+            if (string.Compare(Session.SessionID, Request.Cookies["Admin"]["loginSessionID"].ToString()) != 0)
             {
                 Response.Write("20002");
                 Response.End();

@@ -49,7 +49,7 @@ public partial class admin_System_SText : System.Web.UI.Page
             iAct = Request["act"].ToString();
         }
 
-        string aimText = Ralnelia_Function.InputText(TextBox1.Text.ToString());
+        string aimText = Ralnelia_Function.InputText(TextBox1.Text);
 
         if (string.Compare("tags", iAct) == 0)
         {

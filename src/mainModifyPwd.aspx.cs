@@ -17,8 +17,8 @@ public partial class admin_mainModifyPwd : System.Web.UI.Page
 
     protected void Button1_Click(object sender, EventArgs e)
     {
-        string iOldpass = Ralnelia_Function.MD5(oldAdminPass.Text.ToString()); //加密数据
-        string iPass = Ralnelia_Function.MD5(AdminPass1.Text.ToString()); //加密数据
+        string iOldpass = Ralnelia_Function.MD5(oldAdminPass.Text); //加密数据
+        string iPass = Ralnelia_Function.MD5(AdminPass1.Text); //加密数据
 
         if (Request.Cookies["Admin"] != null)
         {

@@ -33,9 +33,9 @@ namespace Ralnelia.CMS
             int IsSystem = 0;
             int OrderID = 1;
 
-            string TitleText = Ralnelia_Function.InputText(LabelTitle.Text.ToString());
-            string NameText = Ralnelia_Function.InputText( LabelName.Text.ToString());
-            string ContentText = Ralnelia_Function.InputText(LabelContent.Text.ToString());
+            string TitleText = Ralnelia_Function.InputText(LabelTitle.Text);
+            string NameText = Ralnelia_Function.InputText( LabelName.Text);
+            string ContentText = Ralnelia_Function.InputText(LabelContent.Text);
             NameText = NameText.ToLower();
 
 

@@ -104,7 +104,7 @@ namespace Ralnelia.CMS
                     // This assumes the placeholders still appear in the same order and count as
                     // they were created. An index error is swallowed by the catch, which returns
                     // the text as it was given.
-                    mContent = mContent.Replace(mm.ToString(), mTitles[NumCount].ToString());
+                    mContent = mContent.Replace(mm.ToString(), mTitles[NumCount]);
                     NumCount++;
                 }
                 NumCount = 0;
@@ -112,7 +112,7 @@ namespace Ralnelia.CMS
                 MatchCollection mc4 = Regex.Matches(mContent, pat4);
                 foreach (Match mm in mc4)
                 {
-                    mContent = mContent.Replace(mm.ToString(), mAlts[NumCount].ToString());
+                    mContent = mContent.Replace(mm.ToString(), mAlts[NumCount]);
                     NumCount++;
                 }
                 string pat3 = @"【♂([\d]+)♀】";
@@ -121,7 +121,7 @@ namespace Ralnelia.CMS
                 {
                     // Anchors are restored by their number: the added links stand in text order,
                     // not in the order they were created.
-                    mContent = mContent.Replace(mm.ToString(), mLink[Convert.ToInt32(mm.Groups[1].Value)].ToString());
+                    mContent = mContent.Replace(mm.ToString(), mLink[Convert.ToInt32(mm.Groups[1].Value)]);
                 }
             }catch{mContent=mSource;}
             return mContent;

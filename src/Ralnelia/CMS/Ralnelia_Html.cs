@@ -707,12 +707,12 @@ namespace Ralnelia.CMS
                 string strHtml = "";
                 strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1).Trim();
                 string[] strPage = strTag.Split(',');
-                int pageSize = Ralnelia_Function.ExportNumber(strPage[0].ToString(), 5);//条数
+                int pageSize = Ralnelia_Function.ExportNumber(strPage[0], 5);//条数
                 //图
                 string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1], 0);
                     if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
                     if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
@@ -720,7 +720,7 @@ namespace Ralnelia.CMS
                 string orderBY = "[PubTime] DESC,[InfoID] DESC";
                 if (strPage.Length > 2)
                 {
-                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
+                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2], 0);
                     if (orderBYI == 1) { orderBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
                     if (orderBYI == 2) { orderBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
                     if (orderBYI == 7)
@@ -740,9 +740,9 @@ namespace Ralnelia.CMS
                 //栏目
                 if (strPage.Length > 3)
                 {
-                    if (string.Compare("", strPage[3].ToString()) != 0 & string.Compare("0", strPage[3].ToString()) != 0)
+                    if (string.Compare("", strPage[3]) != 0 & string.Compare("0", strPage[3]) != 0)
                     {
-                        wherePic = wherePic + " and [ColumnID] in (" + strPage[3].ToString().Replace("|", ",").Replace("-", ",").Trim() + ") ";
+                        wherePic = wherePic + " and [ColumnID] in (" + strPage[3].Replace("|", ",").Replace("-", ",").Trim() + ") ";
                     }
                     else
                     {
@@ -860,9 +860,9 @@ namespace Ralnelia.CMS
                     for (int i = 0; i < mKeysArr.Length; i++)
                     {
                         if (i == 0)
-                            strWhere = strWhere + " ([Title] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') ";
+                            strWhere = strWhere + " ([Title] like '%" + SqlLikeText(mKeysArr[i]) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i]) + "%') ";
                         else
-                            strWhere = strWhere + " or ([Title] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i].ToString()) + "%') ";
+                            strWhere = strWhere + " or ([Title] like '%" + SqlLikeText(mKeysArr[i]) + "%') or ([Keywords] like '%" + SqlLikeText(mKeysArr[i]) + "%') ";
                     }
                     strWhere = " and ( " + strWhere + " )";
                 }
@@ -872,12 +872,12 @@ namespace Ralnelia.CMS
                 string strHtml = "";
                 strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1).Trim();
                 string[] strPage = strTag.Split(',');
-                int pageSize = Ralnelia_Function.ExportNumber(strPage[0].ToString(), 5);//条数
+                int pageSize = Ralnelia_Function.ExportNumber(strPage[0], 5);//条数
                 //图
                 string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1], 0);
                     if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
                     if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
@@ -944,22 +944,22 @@ namespace Ralnelia.CMS
                     string[] strPage = strTag.Split(',');
                     if (strPage.Length >= 1)
                     {
-                        if (string.Compare(strPage[0].ToString(), "-1") == 0)
+                        if (string.Compare(strPage[0], "-1") == 0)
                         {
                             listParentID = mColumnID;
                         }
                         else
                         {
-                            listParentID = Ralnelia_Function.ExportNumber(strPage[0].ToString(), listParentID);
+                            listParentID = Ralnelia_Function.ExportNumber(strPage[0], listParentID);
                         }
                     }
                     if (strPage.Length >= 2)
                     {
-                        CurLinkerNo = strPage[1].ToString();
+                        CurLinkerNo = strPage[1];
                     }
                     if (strPage.Length >= 3)
                     {
-                        noColumnID = strPage[2].ToString().Replace("|", ",").Replace("-", ",").Replace("、", ",").Trim();
+                        noColumnID = strPage[2].Replace("|", ",").Replace("-", ",").Replace("、", ",").Trim();
                     }
                     if (string.Compare(noColumnID, "") == 0)
                     {
@@ -1159,12 +1159,12 @@ namespace Ralnelia.CMS
                 string strHtml = "";
                 strTag = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1).Trim();
                 string[] strPage = strTag.Split(',');
-                int pageSize = System.Convert.ToInt32(strPage[0].ToString());//条数
+                int pageSize = System.Convert.ToInt32(strPage[0]);//条数
                 //图
                 string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1], 0);
                     if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
                     if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
@@ -1172,7 +1172,7 @@ namespace Ralnelia.CMS
                 string orderBY = "[PubTime] DESC,[InfoID] DESC";
                 if (strPage.Length > 2)
                 {
-                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
+                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2], 0);
                     if (orderBYI == 1) { orderBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
                     if (orderBYI == 2) { orderBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
                 }
@@ -1206,12 +1206,12 @@ namespace Ralnelia.CMS
                 string TLabels = "";
                 TLabels = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1);
                 string[] strPage = TLabels.Split(',');
-                int pageSize = Convert.ToInt32(strPage[0].ToString());//条数
+                int pageSize = Convert.ToInt32(strPage[0]);//条数
                 //图
                 string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1], 0);
                     if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
                     if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
@@ -1715,12 +1715,12 @@ namespace Ralnelia.CMS
                 strTag = Tag.Substring(Tag.IndexOf("(") + 1, Tag.IndexOf(")") - Tag.IndexOf("(") - 1).Trim();
                 strHtml = Tag.Substring(Tag.IndexOf(")") + 2).Replace("{/ralnelia:list}", "");
                 string[] strPage = strTag.Split(',');
-                int pageSize = System.Convert.ToInt32(strPage[0].ToString());//条数
+                int pageSize = System.Convert.ToInt32(strPage[0]);//条数
                 //图
                 string wherePic = "";
                 if (strPage.Length > 1)
                 {
-                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1].ToString(), 0);
+                    int wherePicI = Ralnelia_Function.ExportNumber(strPage[1], 0);
                     if (wherePicI == 1) { wherePic = " and [IsPic]=1 "; }
                     if (wherePicI == 2) { wherePic = " and [IsPic]=0 "; }
                 }
@@ -1728,7 +1728,7 @@ namespace Ralnelia.CMS
                 string orderBY = "[PubTime] DESC,[InfoID] DESC";
                 if (strPage.Length > 2)
                 {
-                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2].ToString(), 0);
+                    int orderBYI = Ralnelia_Function.ExportNumber(strPage[2], 0);
                     if (orderBYI == 1) { orderBY = "[IsElite] DESC,[PubTime] DESC,[InfoID] DESC"; }
                     if (orderBYI == 2) { orderBY = "[ViewCount] DESC,[PubTime] DESC,[InfoID] DESC"; }
                 }
@@ -1761,7 +1761,7 @@ namespace Ralnelia.CMS
                 string TLabels = "";
                 TLabels = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - TagStr.IndexOf("(") - 1);
                 string[] strPage = TLabels.Split(',');
-                int pageSize = Convert.ToInt32(strPage[0].ToString());//条数
+                int pageSize = Convert.ToInt32(strPage[0]);//条数
                 pageRst = (SearchCountNum(mKeys) + pageSize - 1) / pageSize;
             }
             catch

@@ -183,14 +183,14 @@ namespace Ralnelia.CMS
                 foreach (FileInfo fileinfo in rgFiles)
                 {
                     thisStr += "<tr onmouseover=\"bgColor='#fbf9d0';\" onmouseout=\"bgColor='#FFFFFF';\"  style=\"cursor:pointer;\">\n";
-                    thisStr += "<td class=\"srow\"><a href=\"" + tTemplateDir + fileinfo.Name.ToString() + "\" target=\"_blank\">" + tTemplateDir + fileinfo.Name.ToString() + "</a></td>\n";
+                    thisStr += "<td class=\"srow\"><a href=\"" + tTemplateDir + fileinfo.Name + "\" target=\"_blank\">" + tTemplateDir + fileinfo.Name + "</a></td>\n";
                     thisStr += "<td class=\"srow\">" + Ralnelia_Function.FileSizeFormat(fileinfo.Length) + "</td>\n";
                     thisStr += "<td class=\"srow\">" + fileinfo.LastWriteTime.ToString() + "</td>\n";
 
                     thisStr += "<td class=\"srow\" >";
-                    thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:itip('确定要删除该模板？','?delFile=" + tTemplateDir + fileinfo.Name.ToString() + "');return false;\" >删除</a>";
-                    thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?copyFile=" + tTemplateDir + fileinfo.Name.ToString() + "');return false;\" >复制</a>";
-                    thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('TemplateModify.aspx?tPath=" + tTemplateDir + fileinfo.Name.ToString() + "');return false;\" >修改</a>";
+                    thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:itip('确定要删除该模板？','?delFile=" + tTemplateDir + fileinfo.Name + "');return false;\" >删除</a>";
+                    thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?copyFile=" + tTemplateDir + fileinfo.Name + "');return false;\" >复制</a>";
+                    thisStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('TemplateModify.aspx?tPath=" + tTemplateDir + fileinfo.Name + "');return false;\" >修改</a>";
                     thisStr += "</td>\n";
                     thisStr += "</tr>\n";
                 }
@@ -214,17 +214,17 @@ namespace Ralnelia.CMS
             }
             foreach (FileInfo fileinfo in mFolder.GetFiles("*.css"))
             {
-                String rStr = mFolder.FullName.ToString().Replace("\\", "/");
+                String rStr = mFolder.FullName.Replace("\\", "/");
                 rStr = rStr.Substring(rStr.IndexOf(mDir), rStr.Length - rStr.IndexOf(mDir)) + "/";
                 returnStr += "<tr onmouseover=\"bgColor='#fbf9d0';\" onmouseout=\"bgColor='#FFFFFF';\"  style=\"cursor:pointer;\">\n";
-                returnStr += "<td class=\"srow2\"><a href=\"" + rStr + fileinfo.Name.ToString() + "\" target=\"_blank\">" + rStr + fileinfo.Name.ToString() + "</a></td>\n";
+                returnStr += "<td class=\"srow2\"><a href=\"" + rStr + fileinfo.Name + "\" target=\"_blank\">" + rStr + fileinfo.Name + "</a></td>\n";
                 returnStr += "<td class=\"srow2\">" + Ralnelia_Function.FileSizeFormat(fileinfo.Length) + "</td>\n";
                 returnStr += "<td class=\"srow2\">" + fileinfo.LastWriteTime.ToString() + "</td>\n";
 
                 returnStr += "<td class=\"srow2\" >";
-                returnStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?delFile=" + rStr + fileinfo.Name.ToString() + "');return false;\" >删除</a>";
-                returnStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?copyFile=" + rStr + fileinfo.Name.ToString() + "');return false;\" >复制</a>";
-                returnStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('TemplateModify.aspx?tPath=" + rStr + fileinfo.Name.ToString() + "');return false;\" >修改</a>";
+                returnStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?delFile=" + rStr + fileinfo.Name + "');return false;\" >删除</a>";
+                returnStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('?copyFile=" + rStr + fileinfo.Name + "');return false;\" >复制</a>";
+                returnStr += "<a href=\"javascript:igoto();\" onClick=\"javascript:iurl('TemplateModify.aspx?tPath=" + rStr + fileinfo.Name + "');return false;\" >修改</a>";
                 returnStr += "</td>";
 
                 returnStr += "</tr>\r\n";
@@ -254,13 +254,13 @@ namespace Ralnelia.CMS
                 FileInfo[] rgFiles = dinfo.GetFiles("*.html");
                 foreach (FileInfo fileinfo in rgFiles)
                 {
-                    if (String.Compare(tTemplateDir + fileinfo.Name.ToString(), currentTemplateType) == 0)
+                    if (String.Compare(tTemplateDir + fileinfo.Name, currentTemplateType) == 0)
                     {
-                        thisStr += "<option value=\"" + tTemplateDir + fileinfo.Name.ToString() + "\" selected=\"selected\">" + fileinfo.Name.ToString() + "</option>";
+                        thisStr += "<option value=\"" + tTemplateDir + fileinfo.Name + "\" selected=\"selected\">" + fileinfo.Name + "</option>";
                     }
                     else
                     {
-                        thisStr += "<option value=\"" + tTemplateDir + fileinfo.Name.ToString() + "\">" + fileinfo.Name.ToString() + "</option>";
+                        thisStr += "<option value=\"" + tTemplateDir + fileinfo.Name + "\">" + fileinfo.Name + "</option>";
                     }
                 }
                 thisStr += "</select>";

@@ -88,7 +88,7 @@ namespace Ralnelia.CMS
                 // cookie Login
                 HttpCookie cookieLogin = new HttpCookie("Admin");
                 cookieLogin["loginAdminName"] = Ralnelia_Function.OutputText(mAdminName);
-                cookieLogin["loginSessionID"] = HttpContext.Current.Session.SessionID.ToString();
+                cookieLogin["loginSessionID"] = HttpContext.Current.Session.SessionID;
                 cookieLogin.Expires = DateTime.Now.AddDays(1);//一天后过期
                 HttpContext.Current.Response.Cookies.Add(cookieLogin);
 
@@ -140,7 +140,7 @@ namespace Ralnelia.CMS
                 string sqlstr2 = "delete from [Ralnelia_Online] where [AdminName]=@AdminName";
                 Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2, new SqlParameter("@AdminName", mAdminName));
                 sqlstr2 = "insert into [Ralnelia_Online]([AdminName],[OSessionID],[LoginIP],[LoginTime],[UpdateTime])"
-                            + "  values(@AdminName,'" + HttpContext.Current.Session.SessionID.ToString() + "','" + Ralnelia_Function.GetClientIP() + "','" + DateTime.Now + "','" + DateTime.Now + "')";
+                            + "  values(@AdminName,'" + HttpContext.Current.Session.SessionID + "','" + Ralnelia_Function.GetClientIP() + "','" + DateTime.Now + "','" + DateTime.Now + "')";
                 Ralnelia_SqlHelper.ExecuteNonQuery(sqlstr2, new SqlParameter("@AdminName", mAdminName));
                 //登录成功后错误次数清零
                 sqlstr2 = "update [Ralnelia_Fail] set [FailNum]=0  where [AdminName]=@AdminName and [LoginIP]='" + Ralnelia_Function.GetClientIP() + "'";

@@ -55,8 +55,8 @@ namespace Ralnelia.CMS
                 tPathSource = Request["tPath"].ToString();
             }
 
-            string tPath = TemplatePath.Text.ToString();
-            string tContent = TemplateContent.Text.ToString();
+            string tPath = TemplatePath.Text;
+            string tContent = TemplateContent.Text;
             if (!IsTemplatePath(tPath))
             {
                 Label1.Text = "模板名称错误";

@@ -46,8 +46,8 @@ public class admin_Default : System.Web.UI.Page, System.Web.SessionState.IRequir
 
     protected void Button1_Click(object sender, EventArgs e)
     {
-        string adminName = Ralnelia_Function.InputText(AdminName.Text.ToString());
-        string adminPass = Ralnelia_Function.MD5(AdminPass.Text.ToString());
+        string adminName = Ralnelia_Function.InputText(AdminName.Text);
+        string adminPass = Ralnelia_Function.MD5(AdminPass.Text);
         string adminIP = Ralnelia_Function.GetClientIP();
 
         int LgNum = Ralnelia_System.LoginFailNum(adminName);

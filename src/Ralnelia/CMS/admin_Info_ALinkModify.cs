@@ -44,9 +44,9 @@ public class admin_Info_ALinkModify : System.Web.UI.Page, System.Web.SessionStat
     protected void Button1_Click(object sender, EventArgs e)
     {
         int linkID = Ralnelia_Function.RequestIsNumber("LinkID");
-        string linkName = Ralnelia_Function.InputText(LinkName.Text.ToString());
-        string linkDes = Ralnelia_Function.InputText(LinkDes.Text.ToString());
-        string linkUrl = Ralnelia_Function.InputText(LinkUrl.Text.ToString());
+        string linkName = Ralnelia_Function.InputText(LinkName.Text);
+        string linkDes = Ralnelia_Function.InputText(LinkDes.Text);
+        string linkUrl = Ralnelia_Function.InputText(LinkUrl.Text);
         linkName = Ralnelia_Function.stringCut(linkName, 80);
         linkDes = Ralnelia_Function.stringCut(linkDes, 200);
         linkUrl = Ralnelia_Function.stringCut(linkUrl, 120);

@@ -59,7 +59,7 @@ namespace Ralnelia.CMS
         {
             int ColumnID = Ralnelia_Function.RequestIsNumber("ColumnID");
             int ParentID = System.Convert.ToInt32(Request["ParentID"].ToString());
-            int OldParentID = System.Convert.ToInt32(this.OldParentID.Text.ToString());
+            int OldParentID = System.Convert.ToInt32(this.OldParentID.Text);
             int childCount = (int)Ralnelia_SqlHelper.ExecuteScalar("select count(*) from [Ralnelia_Column] where [ParentID]=" + ColumnID + "");
             if (ParentID != OldParentID && childCount > 0)
             {
@@ -75,14 +75,14 @@ namespace Ralnelia.CMS
             int Depth = 0;
             //调用获得排序值
             int OrderID = Ralnelia_Info.GetOrderID(ColumnID, ParentID);
-            int ColumnType = System.Convert.ToInt32(this.ColumnType.SelectedValue.ToString());
-            string ColumnName = Ralnelia_Function.InputText(this.ColumnName.Text.ToString());
-            string ColumnDir = Ralnelia_Function.FileNameFilter(this.ColumnDir.Text.ToString()); //过滤目录文件名
+            int ColumnType = System.Convert.ToInt32(this.ColumnType.SelectedValue);
+            string ColumnName = Ralnelia_Function.InputText(this.ColumnName.Text);
+            string ColumnDir = Ralnelia_Function.FileNameFilter(this.ColumnDir.Text); //过滤目录文件名
             string ColumnTemplate = Request["ColumnTemplate"].ToString().Replace("'", "''");
             string InfoTemplate = Request["InfoTemplate"].ToString().Replace("'", "''");
-            string Keywords = Ralnelia_Function.InputText(this.Keywords.Text.ToString());
+            string Keywords = Ralnelia_Function.InputText(this.Keywords.Text);
             Keywords = Keywords.Replace("，", ",").Replace("、", ",");
-            string Description = Ralnelia_Function.InputText(this.Description.Text.ToString());
+            string Description = Ralnelia_Function.InputText(this.Description.Text);
             Keywords = Ralnelia_Function.stringCut(Ralnelia_Function.HTMLRemove(Keywords) ,100);//过滤HTML，保持长度不大于100
             Description = Ralnelia_Function.stringCut(Ralnelia_Function.HTMLRemove(Description) ,200);//过滤HTML，保持长度不大于200
 

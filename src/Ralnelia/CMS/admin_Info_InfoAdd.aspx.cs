@@ -45,17 +45,17 @@ namespace Ralnelia.CMS
         {
             int ColumnID = Ralnelia_Function.RequestIsNumber("ColumnID");
             int IsAudit = 0;
-            string Title = Ralnelia_Function.InputText(this.Title.Text.ToString());
+            string Title = Ralnelia_Function.InputText(this.Title.Text);
             string FontColor = "";
             if (Request["iFontColor"] != null)
             {
                 FontColor = Request["iFontColor"].ToString().Replace("'", "''");
             }
             string InfoPic = "";
-            string Intro = Ralnelia_Function.InputText(this.Intro.Text.ToString());
-            string Content = Ralnelia_Function.InputText(this.Content.Text.ToString());
-            string Author = Ralnelia_Function.InputText(this.Author.Text.ToString());
-            string CopyFrom = Ralnelia_Function.InputText(this.CopyFrom.Text.ToString());
+            string Intro = Ralnelia_Function.InputText(this.Intro.Text);
+            string Content = Ralnelia_Function.InputText(this.Content.Text);
+            string Author = Ralnelia_Function.InputText(this.Author.Text);
+            string CopyFrom = Ralnelia_Function.InputText(this.CopyFrom.Text);
             int IsPic = 0;
             int IsElite = 0;
             int ViewCount = 0;
@@ -64,16 +64,16 @@ namespace Ralnelia.CMS
             {
                 try
                 {
-                    PubTime = System.Convert.ToDateTime(this.PubTime.Text.ToString());
+                    PubTime = System.Convert.ToDateTime(this.PubTime.Text);
                 }
                 catch
                 {
                     //不处理
                 }
             }
-            string Keywords = Ralnelia_Function.InputText(this.Keywords.Text.ToString());
-            string Description = Ralnelia_Function.InputText(this.Description.Text.ToString());
-            string VisitFile = Ralnelia_Function.FileNameFilter(this.VisitFile.Text.ToString());
+            string Keywords = Ralnelia_Function.InputText(this.Keywords.Text);
+            string Description = Ralnelia_Function.InputText(this.Description.Text);
+            string VisitFile = Ralnelia_Function.FileNameFilter(this.VisitFile.Text);
             string VisitUrl = "";
 
             if (FileUpload1.HasFile)

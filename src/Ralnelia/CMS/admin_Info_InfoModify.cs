@@ -80,21 +80,21 @@ public class admin_Info_InfoModify : System.Web.UI.Page, System.Web.SessionState
 
         int isAudit = 0;
 
-        string infoTitle = Ralnelia_Function.InputText(Title.Text.ToString());
+        string infoTitle = Ralnelia_Function.InputText(Title.Text);
         string infoFontColor = "";
         if (Request["iFontColor"] != null) { infoFontColor = Request["iFontColor"].ToString(); }
         string infoPic = "";
-        string OldinfoPic = OldInfoPic.Text.ToString();
-        string infoIntro = Ralnelia_Function.InputText(Intro.Text.ToString());
-        string infoContent = Ralnelia_Function.InputText(Content.Text.ToString());
-        string author = Ralnelia_Function.InputText(Author.Text.ToString());
-        string copyFrom = Ralnelia_Function.InputText(CopyFrom.Text.ToString());
+        string OldinfoPic = OldInfoPic.Text;
+        string infoIntro = Ralnelia_Function.InputText(Intro.Text);
+        string infoContent = Ralnelia_Function.InputText(Content.Text);
+        string author = Ralnelia_Function.InputText(Author.Text);
+        string copyFrom = Ralnelia_Function.InputText(CopyFrom.Text);
         int isPic = 1;
         DateTime pubTime = System.DateTime.Now;
-        if (PubTime.Text != null) { try { pubTime = Convert.ToDateTime(PubTime.Text.ToString()); } catch { } };
-        string keywords = Ralnelia_Function.InputText(Keywords.Text.ToString());
-        string description = Ralnelia_Function.InputText(Description.Text.ToString());
-        string visitFile = Ralnelia_Function.FileNameFilter(VisitFile.Text.ToString());
+        if (PubTime.Text != null) { try { pubTime = Convert.ToDateTime(PubTime.Text); } catch { } };
+        string keywords = Ralnelia_Function.InputText(Keywords.Text);
+        string description = Ralnelia_Function.InputText(Description.Text);
+        string visitFile = Ralnelia_Function.FileNameFilter(VisitFile.Text);
 
 
         if (this.FileUpload1.HasFile)

@@ -52,11 +52,11 @@ namespace Ralnelia.CMS
         protected void Button1_Click(object sender, EventArgs e)
         {
             int ColumnID = Ralnelia_Function.RequestIsNumber("ColumnID");
-            int InfoID = System.Convert.ToInt32(this.InfoID.Text.ToString());
-            string Title = Ralnelia_Function.InputText(this.Title.Text.ToString());
-            string Content = Ralnelia_Function.InputText(this.Content.Text.ToString());
-            string Keywords = Ralnelia_Function.InputText(this.Keywords.Text.ToString());
-            string Description = Ralnelia_Function.InputText(this.Description.Text.ToString());
+            int InfoID = System.Convert.ToInt32(this.InfoID.Text);
+            string Title = Ralnelia_Function.InputText(this.Title.Text);
+            string Content = Ralnelia_Function.InputText(this.Content.Text);
+            string Keywords = Ralnelia_Function.InputText(this.Keywords.Text);
+            string Description = Ralnelia_Function.InputText(this.Description.Text);
             if (InfoID == 0)
             {//添加单页
                 string sql = "insert into [Ralnelia_Info]([ColumnID],[Title],[Content],[PubTime],[AddTime],[Keywords],[Description],[VisitFile],[VisitUrl]) values(" + ColumnID + ",'" + Title + "','" + Content + "','" + System.DateTime.Now + "','" + System.DateTime.Now + "','" + Keywords + "','" + Description + "','','')";

@@ -45,9 +45,9 @@ namespace Ralnelia.CMS
         protected void Button1_Click(object sender, EventArgs e)
         {
             int LabelID = Ralnelia_Function.RequestIsNumber("LabelID");
-            string LabelTitle = Ralnelia_Function.InputText(this.LabelTitle.Text.ToString());
-            string LabelName = Ralnelia_Function.InputText(this.LabelName.Text.ToString());
-            string LabelContent = Ralnelia_Function.InputText(this.LabelContent.Text.ToString());
+            string LabelTitle = Ralnelia_Function.InputText(this.LabelTitle.Text);
+            string LabelName = Ralnelia_Function.InputText(this.LabelName.Text);
+            string LabelContent = Ralnelia_Function.InputText(this.LabelContent.Text);
             LabelName = LabelName.ToLower();//小写字符
 
             if ((int)Ralnelia_SqlHelper.ExecuteScalar("select count(*) from [Ralnelia_Label] where [LabelID]<>" + LabelID + " and [LabelName]='" + LabelName + "'") > 0)

@@ -28,8 +28,8 @@ public class admin_Info_TemplateAdd : System.Web.UI.Page, System.Web.SessionStat
     }
     protected void Button1_Click(object sender, EventArgs e)
     {
-        string strFile = TemplatePath.Text.ToString();
-        string strContent = TemplateContent.Text.ToString();
+        string strFile = TemplatePath.Text;
+        string strContent = TemplateContent.Text;
         string tempStr = "";
         if ((strFile.LastIndexOf('.') < 0) | (strFile.IndexOf("/Template/") < 0) | (strFile.IndexOf(".asp") > -1))
         {
