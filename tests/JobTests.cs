@@ -171,6 +171,10 @@ public class JobTests : IClassFixture<Site>
         string picture = Regex.Match(article, "<img src=\"(/upfile/syspic/[^\"]+)\"").Groups[1].Value;
         Assert.Equal(System.Net.HttpStatusCode.OK, browser.Status(picture));
         Assert.Contains("标题" + column, browser.Get("/" + column + "/index.html"));
+
+        string shortId = AddColumn(browser, "top");
+        Assert.Contains("信息添加成功", AddArticle(browser, shortId, "短目录" + column, "<p>正文</p>"));
+        Assert.Contains("短目录" + column, browser.Get("/top/index.html"));
     }
 
     [Fact]

@@ -88,15 +88,11 @@ namespace Ralnelia.CMS
                 {
                     returnURL = "/" + returnURL;
                 }
-                if (returnURL.Length > 5)
+                if (!returnURL.EndsWith(".html"))
                 {
-                    string strTemp = returnURL.Substring(returnURL.Length - 5, 5);
-                    if (string.Compare(strTemp, ".html") != 0)
-                    {
-                        returnURL = returnURL + "/index.html";
-                    }
-                    returnURL = returnURL.Replace("//", "/");
+                    returnURL = returnURL + "/index.html";
                 }
+                returnURL = returnURL.Replace("//", "/");
                 if (mPage > 1)
                 {
                     returnURL = returnURL.Insert(returnURL.Length - 5, "_" + mPage);
